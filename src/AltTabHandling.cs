@@ -1,0 +1,42 @@
+using UnityEngine;
+
+[RequireComponent(typeof(PauseManager))]
+public class AltTabHandling : MonoBehaviour 
+{
+	private bool previousSounds;
+	
+	/// <summary>
+	/// Runs on both focus loss and regain; a missing ScreenFader is recreated from its prefab
+	/// first.
+	/// </summary>
+	void OnApplicationFocus(bool focusStatus)
+	{
+		if (GameObject.Find("ScreenFader") == null)
+		{
+			UnityTool.InstantiateFromPrefab("ScreenFader");
+		}
+		
+		if (focusStatus)
+		{
+			// Restores the mute state saved on focus loss, so a player who had muted stays muted.
+			Sounds.SetMute(previousSounds);
+		}
+		else
+		{
+			// Saved before forcing mute, otherwise regaining focus would always unmute.
+			previousSounds = Sounds.IsMuted();
+			
+			PauseManager pauseMan = GetComponent<PauseManager>();
+			if (pauseMan)
+			{
+				// Only pauses when not already paused, since TogglePause would otherwise unpause.
+				if (!pauseMan.GetIsPaused())
+				{
+					pauseMan.TogglePause();
+				}
+			}
+            
+            Sounds.SetMute(true);
+		}
+	}
+}
