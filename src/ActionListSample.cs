@@ -22,7 +22,7 @@ public class ActionListSample : MonoBehaviour {
 		seq.AddActionCall(spew);
 		
 		// set the properties of a light
-		seq.AddActionFloat(light.GetComponent<ActionListSample>(), "SomeFloatField", 1.0f);
+		seq.AddActionFloat(light.GetComponent<ActionListSample>(), "SomeFloatField", 1.0f, 2.0f);
 		seq.AddActionColor(light.GetComponent<Light>(), "Color", new Color(1f, 0f, 0f), 2.0f);
 		
 		ActionList.IActionGroup set0 = seq.AddActionSet();

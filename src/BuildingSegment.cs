@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Tracks the buildings of one base section and turns their count into a health fraction.
 /// </summary>
 public class BuildingSegment : MonoBehaviour {
-    public enum Segment { Section1, Section2, Section3, Section4, Section5, Section6 };
+    public enum Segment { Section1, Section2, Section3, Section4, Section5, Section6, NumSegments };
     public Segment SegmentSection;
 	/// <summary>
 	/// One segment per enum value; a second segment with the same value replaces the first.

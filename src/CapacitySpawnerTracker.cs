@@ -11,7 +11,7 @@ public class CapacitySpawnerTracker : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        this.GetEventer().Connect("DeathEvent", OnDeath);
+        this.GetEventer().Connect<DeathEventArg>("DeathEvent", OnDeath);
     }
 
     // Update is called once per frame

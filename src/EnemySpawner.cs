@@ -46,12 +46,12 @@ public class EnemySpawner : MonoBehaviour
         // Spawner stays idle until a TurnOnSpawnerEvent reaches its Eventer.
         if (WaitForStartMessage)
         {
-            this.GetEventer().Connect("TurnOnSpawnerEvent", OnTurnOnSpawner);
+            this.GetEventer().Connect<TurnOnSpawnerEventArg>("TurnOnSpawnerEvent", OnTurnOnSpawner);
             spawnerActive = false;
         }
 
         // Spawned units report here through CapacitySpawnerTracker.
-        this.GetEventer().Connect("UnitDestroyedEvent", OnEnemyDestroyed);
+        this.GetEventer().Connect<UnitDestroyedEventArg>("UnitDestroyedEvent", OnEnemyDestroyed);
     }
 
     // Update is called once per frame

@@ -7,7 +7,7 @@ public class PathType : MonoBehaviour {
 	
 	public enum PathTypes
 	{
-		Normal, Looped, Patrol, Random
+		Standard, Looped, Patrol, Random
 	}
 
 	/// <summary>

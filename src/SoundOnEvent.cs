@@ -15,7 +15,7 @@ public class SoundOnDamaged : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        this.GetEventer().Connect("DamageEvent", OnDamage);
+        this.GetEventer().Connect<DamageEventArg>("DamageEvent", OnDamage);
     }
 
     void OnDamage(DamageEventArg args)
@@ -33,7 +33,7 @@ public class SoundOnDeath : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        this.GetEventer().Connect("DeathEvent", OnDeath);
+        this.GetEventer().Connect<DeathEventArg>("DeathEvent", OnDeath);
     }
 
     void OnDeath(DeathEventArg args)
@@ -52,7 +52,7 @@ public class SoundOnHeal : MonoBehaviour
     void Start()
     {
 
-        this.GetEventer().Connect("HealEvent", OnHeal);
+        this.GetEventer().Connect<HealEventArg>("HealEvent", OnHeal);
 
     }
 

@@ -24,7 +24,7 @@ public class SquadSpawner : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        this.GetEventer().Connect("UnitDestroyedEvent", OnSquadUnitDestroyed);
+        this.GetEventer().Connect<UnitDestroyedEventArg>("UnitDestroyedEvent", OnSquadUnitDestroyed);
 
         SpawnSquad();
     }

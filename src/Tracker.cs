@@ -11,8 +11,8 @@ public class Tracker : MonoBehaviour
 
     void Start()
     {
-        this.GetEventer().Connect("PlayerVictoryEvent", this.OnPlayerVictory);
-        this.GetEventer().Connect("PlayerLossEvent", this.OnPlayerLoss);
+        this.GetEventer().Connect<PlayerVictoryEvent>("PlayerVictoryEvent", this.OnPlayerVictory);
+        this.GetEventer().Connect<PlayerLossEventArg>("PlayerLossEvent", this.OnPlayerLoss);
     }
 
     // Update is called once per frame

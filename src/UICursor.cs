@@ -34,7 +34,7 @@ public class UICursor : MonoBehaviour
         if (ShipInput.Instance != null)
         {
             // If we are using the gamepad do not use this as the cursor.
-            if (ShipInput.Instance.LookSettings.UseGamepad)
+            if (ShipInput.Instance.LookSetting.UseGamepad)
             {
                 // The sprite is optional; without one the position below still updates.
                 if (m_Sprite != null)

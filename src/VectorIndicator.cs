@@ -38,7 +38,7 @@ public class VectorIndicator : MonoBehaviour
         }
 
         // If we are using the gamepad do not use this as the cursor.
-        if (ShipInput.Instance.LookSettings.UseGamepad)
+        if (ShipInput.Instance.LookSetting.UseGamepad)
         {
             m_Sprite.enabled = false;
         }
@@ -50,10 +50,10 @@ public class VectorIndicator : MonoBehaviour
             transform.localRotation = Quaternion.LookRotation(Vector3.back, ShipInput.Instance.DirCenterToReticle);
 
             //update the position so it always moves to the dead zone boundary
-            transform.localPosition = ShipInput.Instance.RadialPointAt(ShipInput.Instance.LookSettings.TotalZoneDistance * DeadZoneDistanceScaler);
+            transform.localPosition = ShipInput.Instance.RadialPointAt(ShipInput.Instance.LookSetting.TotalZoneDistance * DeadZoneDistanceScaler);
 
             //move it out some more proportional to the steering power
-            transform.localPosition += ShipInput.Instance.RadialPointAt(ShipInput.Instance.LookSettings.TotalZoneDistance * ShipInput.Instance.SteeringPower * DeadZoneDistanceScaler);
+            transform.localPosition += ShipInput.Instance.RadialPointAt(ShipInput.Instance.LookSetting.TotalZoneDistance * ShipInput.Instance.SteeringPower * DeadZoneDistanceScaler);
 
             //just sets the alpha relative to the steering power: acts as feedback
             m_Sprite.alpha = (ShipInput.Instance.SteeringPower - AlphaOffset) * AlphaScaler;
