@@ -40,6 +40,13 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Wakes roots built inactive as a loaded scene: all are active before any Awake.</summary>
+        public static void Wake(params GameObject[] roots)
+        {
+            foreach (var root in roots) root.m_ActiveSelf = true;
+            foreach (var root in roots) Activate(root);
+        }
+
         public static void Run(float seconds)
         {
             int frames = Mathf.RoundToInt(seconds * 60f);

@@ -119,14 +119,16 @@ namespace UnityEngine
                 if (rb.gameObject.activeInHierarchy) rb.Move(dt);
 
             var colliders = Live();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var centers = colliders.Select(c => c.WorldCenter).ToList();
+            var radii = colliders.Select(c => c.WorldRadius).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[i], rb = bodies[j];
                     if (ra == null && rb == null || ra != null && ra == rb) continue;
-                    if ((a.WorldCenter - b.WorldCenter).magnitude <= a.WorldRadius + b.WorldRadius) now.Add((a, b));
+                    if ((centers[i] - centers[j]).magnitude <= radii[i] + radii[j]) now.Add((colliders[i], colliders[j]));
                 }
             foreach (var pair in now)
             {
