@@ -87,8 +87,8 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
+        public GameObject gameObject { get { return transform.gameObject; } }
+        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
@@ -97,7 +97,7 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Transform transform { get { return collider == null ? null : rigidbody != null ? rigidbody.transform : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
