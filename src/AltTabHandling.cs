@@ -13,7 +13,7 @@ public class AltTabHandling : MonoBehaviour
 	{
 		if (GameObject.Find("ScreenFader") == null)
 		{
-			UnityTool.InstantiateFromPrefab("ScreenFader");
+			UnityTool.InstantiateFromPrefab("ScreenFader").name = "ScreenFader";
 		}
 		
 		if (focusStatus)
