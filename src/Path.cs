@@ -130,7 +130,7 @@ public class Path : MonoBehaviour { //path is used to create an array of waypoin
 			}
 			if(myloop == Looping.RandomSelect){//choose any randow node - 
 				// The int overload of Random.Range excludes the upper bound.
-				return mypath[Random.Range(0,(mypath.Length-1))].transform.position;
+				return mypath[Random.Range(0,mypath.Length)].transform.position;
 			}
 			
 			
@@ -146,10 +146,10 @@ public class Path : MonoBehaviour { //path is used to create an array of waypoin
 					}
 					//normal from here
 					if(myloop == Looping.RandomSelect){
-						int RandomNumber = Random.Range(0,(mypath.Length-1));
+						int RandomNumber = Random.Range(0,mypath.Length);
 						
 						if(mypath[RandomNumber].transform.position == currentPos){
-							return mypath[Random.Range(0,(mypath.Length-1))].transform.position;
+							return mypath[Random.Range(0,mypath.Length)].transform.position;
 						}
 						
 						return mypath[RandomNumber].transform.position;
