@@ -2,11 +2,13 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SceneFlowTests : SceneTest
+public class SceneFlowTests : SceneTest, System.IDisposable
 {
-    public SceneFlowTests()
+    public SceneFlowTests() { Dispose(); }
+
+    /// <summary>The pause and the mute are the game's statics: each test starts and leaves them off.</summary>
+    public void Dispose()
     {
-        // The pause and the mute are the game's statics; each test starts unpaused and unmuted.
         typeof(PauseManager).GetField("IsPaused", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Sounds.SetMute(false);
     }
