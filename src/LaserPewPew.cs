@@ -215,9 +215,8 @@ public class LaserPewPew : MonoBehaviour {
 						
 			if(centipede.transform.rotation != Target.rotation)
 			{
-				// A negative t makes Lerp extrapolate away from the target position rather than
-				// turning toward it.
-				centipede.transform.forward = Vector3.Lerp(centipede.transform.forward, Target.transform.position, -0.4f);
+				// Turns the centipede 40% of the way toward the target each frame.
+				centipede.transform.forward = Vector3.Lerp(centipede.transform.forward, (Target.transform.position - centipede.transform.position).normalized, 0.4f);
 			}
 			
 			if(Count < ChargeUpTimer)
