@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class CentipedeTests : SceneTest
 {
@@ -126,6 +127,45 @@ public class CentipedeTests : SceneTest
         Assert.True(steer.FollowPathActive);
         Assert.True(laser.movingTowardFiringPos);
         Assert.True(GameObject.Find("Ball_Body_L11").renderer.material.GetColor("_SpecColor").g < 0.01f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void SegmentHealthFallsWithLossesAndTheTrackerReportsTheLossOnceEverySegmentIsDown()
+    {
+        List<GameObject>[] pieces = Base(Enumerable.Range(0, 6).Select(i => new Vector3(1000f * i, 0f, 0f)).ToArray());
+        pieces[0][0].transform.root.gameObject.SetActive(true);
+        var bar = Make("Segment1Health", typeof(UISprite), typeof(SegmentHealth));
+        bar.GetComponent<SegmentHealth>().Section = BuildingSegment.Segment.Section1;
+        var sprite = bar.GetComponent<UISprite>();
+        Make("ScreenFader", typeof(SceneFadeInOut));
+        Make("FaderScreen", typeof(UISprite));
+        Engine.Run(0.1f);
+        // Joins once the segments have their baseline: before it, fewer than 20 buildings read -Infinity.
+        Make("Tracker", typeof(Eventer), typeof(Tracker));
+        Assert.Equal(1f, sprite.fillAmount);
+
+        // Five buildings at LossPercentage 0.5: three must stay, so one loss is half the health.
+        Object.Destroy(pieces[0][1]);
+        float leastGreen = 1f;
+        for (int f = 0; f < 60; f++) { Engine.Step(); leastGreen = Mathf.Min(leastGreen, sprite.color.g); }
+        Assert.Equal(0.5f, BuildingSegment.GetSegmentHeath(BuildingSegment.Segment.Section1));
+        Assert.Equal(0.5f, sprite.fillAmount);
+        Assert.True(leastGreen < 0.05f);
+        Engine.Run(4f);
+        Assert.Equal(new Color(0.5f, 0.5f, 0f, 0.75f), sprite.color);
+        Object.Destroy(pieces[0][2]);
+        Engine.Run(0.1f);
+        Assert.True(BuildingSegment.SegmentIsDead(BuildingSegment.Segment.Section1));
+        Assert.Equal(0f, sprite.fillAmount);
+
+        for (int i = 1; i < 6; i++) foreach (var p in pieces[i].Skip(i == 5 ? 4 : 0)) Object.Destroy(p);
+        Engine.Run(4f);
+        Assert.True(BuildingSegment.GetSegmentHeath(BuildingSegment.Segment.Section2) < 0f);
+        Assert.Equal("", Application.loadedLevelName);
+        Object.Destroy(pieces[5][0]);
+        Engine.Run(4f);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
         NoErrors();
     }
 }
