@@ -60,8 +60,8 @@ namespace UnityEngine
                     s_FixedAccumulator -= Time.fixedDeltaTime;
                     Time.deltaTime = Time.fixedDeltaTime;
                     Time.fixedTime += Time.fixedDeltaTime;
-                    Physics.Step(Time.fixedDeltaTime);
                     Broadcast("FixedUpdate");
+                    Physics.Step(Time.fixedDeltaTime);
                 }
             }
             Time.deltaTime = scaled;
