@@ -97,7 +97,7 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
+        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider == null ? null : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
