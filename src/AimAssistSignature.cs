@@ -109,13 +109,11 @@ public class AimAssistSignature : MonoBehaviour
 			float l = Mathf.Clamp(v.magnitude,MinimumScaleDistance,MaxiumumScaleDistance);
 			
 			//Normalize the clamped value (from the minimum / maximum scale distances
-			l = l / (MaxiumumScaleDistance - MinimumScaleDistance);
+			l = (l - MinimumScaleDistance) / (MaxiumumScaleDistance - MinimumScaleDistance);
 			
 			//Scale the radius of the sphere based upon the player's distance
 			float size = Mathf.Lerp(SignatureMinRadius,SignatureMaxRadius,l);
-			// After dividing by the range, 10 maps to 0.25 and 50 to 1.25, and Lerp clamps to 1. A
-			// distance of 30 gives 0.75 and a radius of about 46.25, so the minimum radius of 5 is
-			// never reached.
+			// 10 maps to 0 and 50 to 1, so a distance of 30 gives a radius of 32.5.
 			m_SphereCollider.radius = size;
 			
 			//update the hud outline position
