@@ -98,4 +98,61 @@ public class PlayerShipTests : SceneTest
         Assert.True(cam.fieldOfView < fov);
         NoErrors();
     }
+
+    [Fact]
+    public void DeadZoneHoldsTheNosePitchFollowsInvertPitchAndRollRolls()
+    {
+        var player = Player();
+        Input.mousePosition = Centre + new Vector3(20f, -20f, 0f);
+        Engine.Run(0.5f);
+        Near(Vector3.forward, player.transform.forward, 0.001f);
+
+        Input.mousePosition = Centre + new Vector3(0f, 100f, 0f);
+        Engine.Run(0.25f);
+        float pitch = player.transform.forward.y;
+        Assert.True(pitch > 0.1f);
+        player.GetComponent<ShipInput>().LookSetting.InvertPitch = true;
+        Engine.Run(0.25f);
+        Assert.True(player.transform.forward.y < pitch - 0.1f);
+
+        Input.mousePosition = Centre;
+        Input.SetAxis("Roll", 1f);
+        Engine.Run(0.25f);
+        Assert.True(player.transform.up.x > 0.8f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void JoystickSteersWithTheStickAndHidesTheCursorUntilUnplugged()
+    {
+        Application.loadedLevelName = "Omega";
+        var player = Player();
+        var look = player.GetComponent<ShipInput>().LookSetting;
+        look.InvertPitch = true;
+        var cursor = Hud("Cursor", typeof(UISprite), typeof(UICursor)).GetComponent<UISprite>();
+        var vector = Hud("Vector", typeof(VectorIndicator)).GetComponent<UISprite>();
+        Transform reticle = Hud("Reticle", typeof(HUDReticle));
+        Make("KillCursor", typeof(KillCursor));
+        Input.SetJoystickNames("Pad");
+        Input.mousePosition = Centre - new Vector3(300f, 0f, 0f);
+        Input.SetAxis("GamepadLeftStickX", 1f);
+        Input.SetAxis("GamepadLeftStickY", 1f);
+        Engine.Run(0.25f);
+        Assert.True(look.UseGamepad);
+        Assert.False(Screen.showCursor);
+        Assert.True(Screen.lockCursor);
+        Assert.False(cursor.enabled);
+        Assert.False(vector.enabled);
+        Near(new Vector3(141.42f, 141.42f, 0f), reticle.localPosition);
+        Assert.True(player.transform.forward.x > 0.2f && player.transform.forward.y > 0.2f);
+
+        Input.SetJoystickNames();
+        Engine.Run(0.05f);
+        Assert.False(look.UseGamepad);
+        Assert.True(Screen.showCursor);
+        Assert.False(Screen.lockCursor);
+        Assert.True(cursor.enabled && vector.enabled);
+        Near(new Vector3(-200f, 0f, 0f), reticle.localPosition);
+        NoErrors();
+    }
 }
