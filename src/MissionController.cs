@@ -72,6 +72,11 @@ public class MissionController : MonoBehaviour
         // Update the current objective if we have any.
         if(m_MissionStarted)
         {
+            if (m_CurrentObjective == null)
+            {
+                return;
+            }
+
             m_CurrentObjective.UpdateObjective();
 
             if (m_CurrentObjective.IsComplete)
