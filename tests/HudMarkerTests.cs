@@ -55,4 +55,85 @@ public class HudMarkerTests : SceneTest
         Assert.False(marker.GetComponentInChildren<UISprite>().enabled || marker.GetComponentInChildren<UILabel>().enabled);
         NoErrors();
     }
+
+    [Fact]
+    public void IndicatorToldWhereToSitDropsItsLockAndTakesColourSpriteAndSize()
+    {
+        Eye();
+        var target = Make("Target");
+        HUDIndicator marker = HUDIndicator.Create();
+        UISprite sprite = marker.GetComponentInChildren<UISprite>();
+        UILabel label = marker.GetComponentInChildren<UILabel>();
+        marker.SetIndicatorPosition(target.transform);
+        Engine.Step();
+        marker.SetIndicatorScreenPosition(new Vector3(-300f, 200f, 0f));
+        target.transform.position = new Vector3(0f, 0f, -2000f);
+        Engine.Run(0.1f);
+        Assert.Equal(new Vector3(-300f, 200f, 0f), marker.transform.localPosition);
+        Assert.True(sprite.enabled && label.enabled);
+
+        marker.SetColor(Color.red);
+        marker.SetSpriteColor(Color.blue);
+        marker.SetSprite("GenericSquare");
+        marker.SetSize(new Vector3(180.7f, 70.2f, 1f));
+        marker.DrawText = false;
+        Engine.Step();
+        Assert.Equal(Color.red, label.color);
+        Assert.Equal(Color.blue, sprite.color);
+        Assert.Equal("GenericSquare", sprite.spriteName);
+        Assert.Equal((180, 70), (sprite.width, sprite.height));
+        Assert.False(label.enabled);
+        Assert.True(sprite.enabled);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ArrowHidesNearTheViewAxisAndKeepsInsideTheScreenEdge()
+    {
+        Eye();
+        HUDDirectionIndicator arrow = HUDDirectionIndicator.Create();
+        UISprite sprite = arrow.GetComponentInChildren<UISprite>();
+        arrow.Position = new Vector3(1000f, 0f, 0f);
+        Engine.Run(0.1f);
+        Assert.False(sprite.enabled);
+        Assert.Equal("arrow", sprite.spriteName);
+
+        arrow.IndicatorPosition = Make("Above").transform;
+        arrow.IndicatorPosition.position = new Vector3(0f, 1000f, -990f);
+        Engine.Run(0.1f);
+        Assert.True(sprite.enabled);
+        Near(0f, 296f, arrow.transform.localPosition);
+        Near(0f, 1f, sprite.transform.localRotation * Vector3.up);
+        NoErrors();
+    }
+
+    [Fact]
+    public void MiniMapIconTurnsWithItsOwnerAndFollowsItsEnableDisableAndDestroy()
+    {
+        Eye();
+        var owner = Make("Wingman", typeof(DrawOnMiniMap));
+        var draw = owner.GetComponent<DrawOnMiniMap>();
+        draw.UseTransformRotation = true;
+        draw.MapScale = 0.001f;
+        draw.Color = Color.green;
+        owner.transform.position = new Vector3(-400f, 0f, 200f);
+        owner.transform.rotation = Quaternion.Euler(30f, 90f, 0f);
+        Engine.Run(0.1f);
+        Transform icon = GameObject.Find("MiniMapAnchor").transform.GetChild(0);
+        UISprite sprite = icon.GetComponentInChildren<UISprite>();
+        Near(-70f, 35f, icon.localPosition);
+        Near(1f, 0f, icon.localRotation * Vector3.up);
+        Assert.Equal(("CircleWavy", 10, Color.green), (sprite.spriteName, sprite.width, sprite.color));
+        Assert.False(icon.GetComponentInChildren<UILabel>().enabled);
+
+        draw.enabled = false;
+        Assert.False(icon.gameObject.activeSelf);
+        draw.enabled = true;
+        Assert.True(icon.gameObject.activeSelf);
+        Object.Destroy(owner);
+        Engine.Step();
+        Engine.Step();
+        Assert.True(icon == null);
+        NoErrors();
+    }
 }
