@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -284,13 +282,6 @@ public class DamageTests : SceneTest
     [Fact]
     public void DamageDeathAndHealPlayTheirLibrarySoundsWhereTheShipIs()
     {
-        // A fresh library, as at the start of a run (the game keeps it in statics), and none left for the next test.
-        void Fresh()
-        {
-            typeof(Sounds).GetField("s_SoundLibraryInitiated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            ((IDictionary)typeof(Sounds).GetField("s_SoundAssets", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        }
-        Fresh();
         var library = Off("SoundLibrary", typeof(Sounds));
         foreach (string n in new[] { "Damaged", "Destroyed", "HealthTickAura" })
             library.GetComponent<Sounds>().AssetLibrary.Add(new Sounds.SoundAsset { Name = n, Asset = new FMODAsset { path = "event:/" + n } });
@@ -304,7 +295,6 @@ public class DamageTests : SceneTest
         Hit(ship, 2);
         ship.GetComponent<Eventer>().Dispatch("HealEvent", new HealEventArg { Amnt = 1 });
         Hit(ship, 5);
-        Fresh();
 
         Assert.Equal(new[] { "event:/Damaged", "event:/HealthTickAura", "event:/Destroyed", "event:/Damaged" },
             FMOD_StudioSystem.OneShots.Select(o => o.path));

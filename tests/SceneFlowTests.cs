@@ -1,18 +1,8 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SceneFlowTests : SceneTest, System.IDisposable
+public class SceneFlowTests : SceneTest
 {
-    public SceneFlowTests() { Dispose(); }
-
-    /// <summary>The pause and the mute are the game's statics: each test starts and leaves them off.</summary>
-    public void Dispose()
-    {
-        typeof(PauseManager).GetField("IsPaused", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        Sounds.SetMute(false);
-    }
-
     static GameObject Hud(out GameObject icon)
     {
         var hud = Make("PlayerHUD", Make("LevelRoot").transform);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -11,6 +13,14 @@ public abstract class SceneTest
     {
         Engine.Reset();
         Debug.Echo = false;
+        // The game's sound library, mutes and pause live in statics that outlive a scene; each test
+        // starts as a fresh run of the game would.
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+        ((IDictionary)typeof(Sounds).GetField("s_SoundAssets", flags).GetValue(null)).Clear();
+        typeof(Sounds).GetField("s_SoundLibraryInitiated", flags).SetValue(null, false);
+        typeof(Sounds).GetField("s_Muted", flags).SetValue(null, false);
+        typeof(MusicPlayer).GetField("s_Muted", flags).SetValue(null, false);
+        typeof(PauseManager).GetField("IsPaused", flags).SetValue(null, false);
     }
 
     protected static GameObject Make(string name, params Type[] components)

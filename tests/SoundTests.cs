@@ -1,21 +1,9 @@
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class SoundTests : SceneTest
 {
-    public SoundTests()
-    {
-        // The game's sound statics outlive scenes; each test starts as a fresh run of the game would.
-        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-        ((IDictionary)typeof(Sounds).GetField("s_SoundAssets", flags).GetValue(null)).Clear();
-        typeof(Sounds).GetField("s_SoundLibraryInitiated", flags).SetValue(null, false);
-        typeof(Sounds).GetField("s_Muted", flags).SetValue(null, false);
-        typeof(MusicPlayer).GetField("s_Muted", flags).SetValue(null, false);
-    }
-
     static FMOD.Studio.EventInstance Event(string path)
     {
         return FMOD_StudioSystem.Events.Last(e => e.Path == path);
