@@ -49,7 +49,7 @@ static class Level
         panel.GetComponent<UIWidget>().alpha = 0f;
         GameObject text = Make("ObjectiveText", panel.transform, typeof(UILabel), typeof(TextTypeWriter));
         text.AddComponent<HUDObjectiveText>().TextLingerDuration = 3f;
-        Make("HealthBar", hud.transform, typeof(UISprite), typeof(HudHealth));
+        Make("HealthBar", hud.transform, typeof(UISprite), typeof(Actions), typeof(HudHealth));
         Make("HeatBar", hud.transform, typeof(UISprite), typeof(HUDHeat));
         Make("BoostBar", hud.transform, typeof(UISprite), typeof(HUDBoost));
         Make("Missiles", hud.transform, typeof(UILabel), typeof(HUDMissles));
@@ -68,19 +68,26 @@ static class Level
         cam.transform.position = new Vector3(0f, 5f, -20f);
 
         // Prefabs the level's weapons and spawner use.
+        // The project's collision matrix keeps the player's shots off the player's own ship.
+        int shots = LayerMask.NameToLayer("PlayerProjectile");
+        Physics.IgnoreLayerCollision(shots, LayerMask.NameToLayer("Player"));
         GameObject bullet = Engine.Prefab("PlayerBullet");
         bullet.tag = "PlayerProjectile";
+        bullet.layer = shots;
         Body(bullet);
         Sphere(bullet, 0.5f);
         Add<DamageOnCollision>(bullet, d => d.Damage = 10);
         Add<DestroySelfOnCollision>(bullet, d => { });
         Add<DestroySelfTimer>(bullet, d => d.Timer = 4f);
 
+        GameObject particles = Engine.Prefab("SpawnParticles");
+        particles.AddComponent<ParticleSystem>();
         GameObject explosion = Engine.Prefab("Explosion");
         Add<DestroySelfTimer>(explosion, d => d.Timer = 1f);
 
         GameObject missile = Engine.Prefab("Missile");
         missile.tag = "PlayerProjectile";
+        missile.layer = shots;
         Body(missile);
         Sphere(missile, 1f);
         missile.AddComponent<SteeringBehaviors>();
@@ -99,7 +106,7 @@ static class Level
         GameObject wasp = Engine.Prefab("Wasp");
         wasp.tag = "Enemy";
         Body(wasp);
-        Sphere(wasp, 2f);
+        Sphere(wasp, 4f);
         wasp.AddComponent<Eventer>();
         Add<Health>(wasp, h => h.MaxHealth = 30);
         Add<ExplodeOnDeath>(wasp, e => e.explosion = explosion.transform);
@@ -128,8 +135,8 @@ static class Level
         player.AddComponent<AimAssist>();
         Add<BoostEffects>(player, b => b.PlayerCamera = cam.GetComponent<Camera>());
         GameObject gun = Make("Gun", player.transform);
-        gun.transform.localPosition = new Vector3(0f, 0f, 3f);
-        Add<Shoot>(gun, s => { s.projectile = bullet.GetComponent<Rigidbody>(); s.uberProjectile = bullet.GetComponent<Rigidbody>(); });
+        gun.transform.localPosition = new Vector3(0f, 0f, 4f);
+        Add<Shoot>(gun, s => { s.speed = 200f; s.projectile = bullet.GetComponent<Rigidbody>(); s.uberProjectile = bullet.GetComponent<Rigidbody>(); });
         Add<ShootSecondary>(gun, s => s.projectile = missile.GetComponent<Rigidbody>());
         cam.AddComponent<CameraController>();
 
@@ -154,13 +161,23 @@ static class Level
             Add<BuildingSegment>(segment, s => s.SegmentSection = (BuildingSegment.Segment)i);
         }
 
+        // The wasps' patrol: back and forth across the player's line of flight.
+        GameObject path = Make("WaspPath", null);
+        Add<PathType>(path, p => p.Type = PathType.PathTypes.Patrol);
+        Add<iTweenPath>(path, p =>
+        {
+            p.pathName = "WaspPath";
+            p.nodes.AddRange(new[] { new Vector3(-60f, 0f, 600f), new Vector3(60f, 0f, 600f) });
+        });
+
         // The spawner the kill objective starts.
         GameObject spawner = Make("EnemySpawner", null, typeof(Eventer));
-        spawner.transform.position = new Vector3(0f, 0f, 700f);
+        spawner.transform.position = new Vector3(-60f, 0f, 600f);
         Add<EnemySpawner>(spawner, s =>
         {
             s.Enemy = wasp.transform; s.WaitForStartMessage = true; s.MaxCapacity = 3; s.TotalToSpawn = 3;
-            s.SpawnDelay = 1f; s.RespawnEnemies = false;
+            s.SpawnDelay = 1f; s.RespawnEnemies = false; s.SpawnParticles = particles.transform;
+            s.PathName = "WaspPath";
         });
 
         // The mission: move, kill, then the end.

@@ -68,9 +68,11 @@ static class Program
             return;
         }
         var res = player.GetComponent<PlayerResources>();
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+        string near = enemies.Length == 0 ? "" : string.Format(Inv, ", nearest {0:F0} away", enemies.Min(e => Vector3.Distance(e.transform.position, player.transform.position)));
         Vector3 p = player.transform.position;
-        Console.WriteLine(string.Format(Inv, "[{0,5:F1}s] pos ({1:F0}, {2:F0}, {3:F0}) health {4}/{5} heat {6:P0} boost {7:P0} missiles {8} | objective: {9} | level: {10}",
+        Console.WriteLine(string.Format(Inv, "[{0,5:F1}s] pos ({1:F0}, {2:F0}, {3:F0}) health {4}/{5} heat {6:P0} boost {7:P0} missiles {8} | enemies {11}{12} | objective: {9} | level: {10}",
             Time.time, p.x, p.y, p.z, player.GetComponent<Health>().GetCurrentHealth(), player.GetComponent<Health>().GetMaxHealth(),
-            res.GetHeatPercentage(), res.GetBoostPercentage(), res.GetCurrentSecondaryAmmo(), text.Replace("\n", " "), Application.loadedLevelName));
+            res.GetHeatPercentage(), res.GetBoostPercentage(), res.GetCurrentSecondaryAmmo(), text.Replace("\n", " "), Application.loadedLevelName, enemies.Length, near));
     }
 }

@@ -106,7 +106,16 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
 
-        internal static void Reset() { s_Touching.Clear(); }
+        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+
+        internal static void Reset() { s_Touching.Clear(); s_IgnoredLayers.Clear(); }
+
+        /// <summary>The project's collision matrix: colliders on these two layers pass through each other.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { s_IgnoredLayers.Add((layer1, layer2)); s_IgnoredLayers.Add((layer2, layer1)); }
+            else { s_IgnoredLayers.Remove((layer1, layer2)); s_IgnoredLayers.Remove((layer2, layer1)); }
+        }
 
         static List<Collider> Live()
         {
@@ -128,6 +137,7 @@ namespace UnityEngine
                 {
                     Rigidbody ra = bodies[i], rb = bodies[j];
                     if (ra == null && rb == null || ra != null && ra == rb) continue;
+                    if (s_IgnoredLayers.Contains((colliders[i].gameObject.layer, colliders[j].gameObject.layer))) continue;
                     if ((centers[i] - centers[j]).magnitude <= radii[i] + radii[j]) now.Add((colliders[i], colliders[j]));
                 }
             foreach (var pair in now)
