@@ -1363,9 +1363,9 @@ public class SteeringBehaviors : MonoBehaviour
     {
         int bestWaypoint = 0;
         float shortestDist = float.MaxValue;
-        // ClosestWaypointViewArc is used as radians for Cos. Waypoints outside that forward cone
-        // are ignored, and if none qualify index 0 is used.
-        float maxAngle = Mathf.Cos(followPathSettings.ClosestWaypointViewArc);
+        // ClosestWaypointViewArc is in degrees. Waypoints outside that forward cone are ignored,
+        // and if none qualify index 0 is used.
+        float maxAngle = Mathf.Cos(followPathSettings.ClosestWaypointViewArc * Mathf.Deg2Rad);
         for (int i = 0; i < followPathSettings.Path.Count; i++)
         {
             var dist = Vector3.Distance(followPathSettings.Path[i], transform.position);
