@@ -20,6 +20,7 @@ public class AllySoldier_HuntState : State
     public override void OnEnter()
 	{
         stateMachine.Steering.SeekActivate(stateMachine.CurrentTarget, 1.0f);
+        huntTimer = 0.0f;
 		// Shooting is turned back off when patrol starts.
 		stateMachine.ShootTarget.IsActive = true;
     }
@@ -35,7 +36,6 @@ public class AllySoldier_HuntState : State
 
         // timers
         huntTimer += Time.deltaTime;
-        // huntTimer is never reset on entry, so a later hunt may reach both limits right away.
         if (huntTimer >= HuntDurationMin)
         {
             checkForTargetTimer -= Time.deltaTime;

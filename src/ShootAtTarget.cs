@@ -99,7 +99,7 @@ public class ShootAtTarget : MonoBehaviour
 					Fire(v, LeadTarget);
 					return;
 				}				
-				else if (hitInfo.transform.gameObject.layer == UnityTool.LayerMaskSelect("Building"))
+				else if (hitInfo.transform.gameObject.layer == LayerMask.NameToLayer("Building"))
 				{
 					Fire (v, false);
 					return;

@@ -54,8 +54,8 @@ public class TurretShoot : MonoBehaviour
             if (fireTimer > 0)
             {
                 fireTimer -= Time.deltaTime;
-                // A shot is attempted only on the frame the timer crosses zero. If the check does
-                // not reset the timer, no further shot is ever attempted.
+                // A shot is attempted only on the frame the timer crosses zero; every check resets
+                // the timer.
                 if (fireTimer < 0)
                 {
                     CheckLoSAndFire();
@@ -75,8 +75,6 @@ public class TurretShoot : MonoBehaviour
         if (Vector3.Dot(toEnemy, transform.forward) > cosFireArc)
         {
             RaycastHit hit;
-            // When the ray hits nothing within range, fireTimer is left below zero, which stops
-            // this turret from firing.
             if (Physics.Raycast(transform.position, toEnemy, out hit, range))
             {
                 // Compares names, so any object sharing the target's name also counts as a clear
@@ -90,6 +88,10 @@ public class TurretShoot : MonoBehaviour
                     // Retries after a short pause instead of waiting a full fire interval.
                     fireTimer = refindTargetDelay;
                 }
+            }
+            else
+            {
+                fireTimer = refindTargetDelay;
             }
         }
         else
