@@ -107,6 +107,8 @@ public class EnemySpawner : MonoBehaviour
 
         // Can turn the spawner off for good; nothing here sets it back on except the start event.
         spawnerActive = CheckTotal();
+        if (!spawnerActive)
+            return false;
 
         //count down the respawn time
         if (!Countdown(SpawnDelay, ref respawnTimer) && spawnerActive)
@@ -182,7 +184,7 @@ public class EnemySpawner : MonoBehaviour
     bool CheckTotal()
     {
         // Without respawning, reaching capacity or the total stops the spawner.
-        if ((currentSpawned >= MaxCapacity) || totalSpawned >= TotalToSpawn)
+        if ((currentSpawned >= MaxCapacity) || (TotalToSpawn > 0 && totalSpawned >= TotalToSpawn))
         {
             if (!RespawnEnemies) //if we arent respawning enemies
                 return false; //the spawner is done activating
