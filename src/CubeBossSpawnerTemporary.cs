@@ -54,7 +54,7 @@ public class CubeBossSpawnerTemporary : MonoBehaviour
 
 			// Timer only runs while no boss exists, so the next countdown starts after the boss is
 			// destroyed.
-			if(spawnTimer > 0f)
+			if(bossCheck == null && spawnTimer > 0f)
 			{
 				spawnTimer = spawnTimer - Time.deltaTime;
 				//spawn the boss if the timer runs out

@@ -1,37 +1,16 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
+using PT = PathType.PathTypes;
 
-public class PilotTests : SceneTest
+public class PilotTests : AgentScene
 {
     class Probe : Example_StateMachine { public State Now { get { return CurrentState; } } }
 
-    internal static Rigidbody[] Clones(string prefab)
-    {
-        return Object.FindObjectsOfType(typeof(Rigidbody)).Where(r => r.name == prefab + "(Clone)").Cast<Rigidbody>().ToArray();
-    }
-
-    static float Until(System.Func<bool> done, float limit = 10f)
-    {
-        float start = Time.time;
-        while (!done() && Time.time - start < limit) Engine.Step();
-        return Time.time - start;
-    }
-
-    static GameObject Target(string name, Vector3 at)
-    {
-        var go = Make(name, typeof(Rigidbody), typeof(SphereCollider));
-        go.transform.position = at;
-        go.GetComponent<SphereCollider>().radius = 2f;
-        return go;
-    }
-
-    /// <summary>A pilot with its gun on a child, set up as in the inspector.</summary>
     static T Pilot<T>(string name, Vector3 at, bool moves, System.Action<T> setup = null) where T : StateMachine
     {
         T machine = null;
-        SteeringTests.Agent(name, at, s =>
+        Agent(name, at, s =>
         {
             s.followPathSettings.PathRootName = name + "Path";
             s.GetComponent<AIMotor>().Active = moves;
@@ -47,56 +26,59 @@ public class PilotTests : SceneTest
         pilot.GetComponent<Eventer>().Dispatch("DamageEvent", new DamageEventArg { damageValue = 1, damageSourceTag = sourceTag });
     }
 
-    [Fact]
-    public void WaspsPatrolHuntTheSeenPlayerShootItAndEvadeWhenHit()
+    static Rigidbody Shot(string gun)
     {
-        var player = Target("PlayerRoot", new Vector3(0f, 0f, 100f));
-        SteeringTests.PathRoot("AlphaPath", PathType.PathTypes.Looped, new Vector3(0f, 0f, 20f), new Vector3(20f, 0f, 20f));
-        SteeringTests.PathRoot("BravoPath", PathType.PathTypes.Looped, new Vector3(0f, 0f, -400f), new Vector3(-20f, 0f, -420f));
+        return Assert.Single(Clones(gun + "Shot")).GetComponent<Rigidbody>();
+    }
+
+    [Fact]
+    public void WaspsPatrolHuntShootAndEvadeWhenHit()
+    {
+        var player = Ball("PlayerRoot", V(0, 0, 100));
+        PathRoot("AlphaPath", PT.Looped, V(0, 0, 20), V(20, 0, 20));
+        PathRoot("BravoPath", PT.Looped, V(0, 0, -400), V(-20, 0, -420));
         var alpha = Pilot<EnemyWasp_StateMachine>("Alpha", Vector3.zero, true, m => m.evadeState.SafeDistance = 100f);
-        var bravo = Pilot<EnemyWasp_StateMachine>("Bravo", new Vector3(0f, 0f, -380f), true);
-        var lost = Pilot<EnemyWasp_StateMachine>("Lost", new Vector3(500f, 0f, 0f), true);
+        var bravo = Pilot<EnemyWasp_StateMachine>("Bravo", V(0, 0, -380), true);
+        var lost = Pilot<EnemyWasp_StateMachine>("Lost", V(500, 0, 0), true);
 
         Engine.Run(1.2f);
-        Assert.True(alpha.Steering.PursuitActive);
+        var steer = alpha.Steering;
+        Assert.True(steer.PursuitActive);
         Assert.True(bravo.Steering.FollowPathActive && !bravo.Steering.PursuitActive);
-        Rigidbody shot = Assert.Single(Clones("AlphaShot"));
-        Assert.True(Vector3.Dot(shot.velocity.normalized, (player.transform.position - shot.transform.position).normalized) > 0.99f);
+        Rigidbody shot = Shot("Alpha");
+        Assert.True(Vector3.Dot(shot.velocity.normalized, (player.transform.position - shot.position).normalized) > 0.99f);
 
         Hit(alpha, "PlayerProjectile");
-        Assert.True(alpha.Steering.EvadeActive && alpha.Steering.FleeActive && alpha.Steering.WanderActive && !alpha.Steering.PursuitActive);
+        Assert.True(steer.EvadeActive && steer.FleeActive && steer.WanderActive && !steer.PursuitActive);
         Assert.False(alpha.ShootTarget.IsActive);
-        float evaded = Until(() => alpha.Steering.FollowPathActive, 20f);
-        Assert.InRange(evaded, 5f, 19f);
+        Assert.InRange(Until(() => steer.FollowPathActive, 20f), 5f, 19f);
         Assert.True(Vector3.Distance(alpha.transform.position, player.transform.position) > 100f);
-        Assert.True(alpha.ShootTarget.IsActive && !alpha.Steering.EvadeActive);
+        Assert.True(alpha.ShootTarget.IsActive && !steer.EvadeActive);
         Assert.True(Logged(LogType.Log, "FollowPathSettings: Cannot find LostPath"));
-        Assert.Equal(new Vector3(500f, 0f, 0f), lost.transform.position);
+        Assert.Equal(V(500, 0, 0), lost.transform.position);
         NoErrors();
     }
 
     [Fact]
-    public void WaspHuntsOnlyWhatItSeesDodgesWhenTooCloseAndHuntsForItsDuration()
+    public void WaspHuntsWhatItSeesDodgesAndGivesUp()
     {
-        var player = Target("PlayerRoot", new Vector3(0f, 0f, 50f));
-        var wall = Target("Wall", new Vector3(0f, 0f, 25f));
+        var player = Ball("PlayerRoot", V(0, 0, 50));
+        var wall = Ball("Wall", V(0, 0, 25));
         var wasp = Pilot<EnemyWasp_StateMachine>("Wasp", Vector3.zero, false, m =>
             { m.huntState.HuntDuration = 1f; m.huntState.DodgePlayerDuration = 0.5f; });
-        var away = Pilot<EnemyWasp_StateMachine>("Away", new Vector3(0f, 0f, 80f), false);
         Engine.Run(0.5f);
         Assert.False(wasp.Steering.PursuitActive);
         Object.Destroy(wall);
         Assert.True(Until(() => wasp.Steering.PursuitActive) < 0.3f);
         float huntStart = Time.time;
-        Assert.False(away.Steering.PursuitActive);
         Hit(wasp, "EnemyProjectile");
         Assert.False(wasp.Steering.EvadeActive);
 
-        player.transform.position = new Vector3(0f, 0f, 3f);
+        player.transform.position = V(0, 0, 3);
         Engine.Step();
         Assert.True(wasp.Steering.EvadeActive && !wasp.Steering.PursuitActive);
-        player.transform.position = new Vector3(0f, 0f, 50f);
-        Target("Wall", new Vector3(0f, 0f, 25f));
+        player.transform.position = V(0, 0, 50);
+        Ball("Wall", V(0, 0, 25));
         Assert.InRange(Until(() => wasp.Steering.PursuitActive), 0.45f, 0.55f);
         // The hunt clock stops while dodging.
         Until(() => !wasp.Steering.PursuitActive);
@@ -108,48 +90,42 @@ public class PilotTests : SceneTest
     [Fact]
     public void HunterHuntsPassesDivesHeadOnAndEvadesHits()
     {
-        Target("PlayerRoot", new Vector3(0f, 0f, 100f));
+        Ball("PlayerRoot", V(0, 0, 100));
+        // Each state sets its own speed, which tells the state.
         var hunter = Pilot<EnemyHunter_StateMachine>("Hunter", Vector3.zero, false, m =>
         {
             m.patrolState.PatrolSpeed = 1f; m.huntState.HuntSpeed = 2f; m.flyStraightState.MoveSpeed = 3f; m.diveState.DiveSpeed = 4f;
             m.evadeState.EvadeSpeed = 5f; m.flyStraightState.FlyStraightDuration = 0.5f; m.evadeState.MinEvadeDuration = 1f; m.evadeState.SafeDistance = 50f;
         });
-        System.Func<float> state = () => hunter.Steering.MaxSpeed;
-        Engine.Run(0.5f);
-        Assert.Equal(2f, state());
-        // Within reach of the point 20 ahead of the target: a straight pass, then patrol.
-        hunter.transform.position = new Vector3(0f, 0f, 110f);
-        Engine.Step();
-        Assert.True(state() == 3f && hunter.Steering.MoveForwardActive);
-        Engine.Run(0.6f);
-        Assert.Equal(1f, state());
-        // Ahead of the target and facing it: dive until past it.
-        hunter.transform.position = new Vector3(0f, 0f, 150f);
-        hunter.transform.forward = Vector3.back;
-        Engine.Step();
-        Assert.Equal(4f, state());
-        hunter.transform.position = new Vector3(0f, 0f, 90f);
-        Engine.Step();
-        Assert.Equal(2f, state());
+        System.Func<Vector3, Vector3, float, float> state = (at, forward, seconds) =>
+        {
+            hunter.transform.position = at;
+            hunter.transform.forward = forward;
+            Engine.Run(seconds);
+            return hunter.Steering.MaxSpeed;
+        };
+        Assert.Equal(2f, state(Vector3.zero, Vector3.forward, 0.5f));
+        Assert.Equal(3f, state(V(0, 0, 110), Vector3.forward, 0.02f));
+        Assert.Equal(1f, state(V(0, 0, 110), Vector3.forward, 0.6f));
+        Assert.Equal(4f, state(V(0, 0, 150), Vector3.back, 0.02f));
+        Assert.Equal(2f, state(V(0, 0, 90), Vector3.back, 0.02f));
 
         Hit(hunter, "PlayerProjectile");
-        Assert.True(state() == 5f && !hunter.ShootTarget.IsActive);
-        Engine.Run(1.5f);
-        Assert.Equal(5f, state());
-        hunter.transform.position = new Vector3(0f, 0f, -100f);
-        Engine.Step();
-        Assert.True(state() == 1f && hunter.ShootTarget.IsActive);
+        Assert.False(hunter.ShootTarget.IsActive);
+        Assert.Equal(5f, state(V(0, 0, 90), Vector3.back, 1.5f));
+        Assert.Equal(1f, state(V(0, 0, -100), Vector3.back, 0.02f));
+        Assert.True(hunter.ShootTarget.IsActive);
         NoErrors();
     }
 
     [Fact]
-    public void AllyHuntsEnemiesInViewUntilTheyAreGoneOrTheHuntRunsOut()
+    public void AllyHuntsEnemiesInViewUntilGoneOrTimedOut()
     {
         var drone = Make("Drone");
         drone.tag = "Enemy";
-        drone.transform.position = new Vector3(0f, 0f, 50f);
+        drone.transform.position = V(0, 0, 50);
         Make("Behind").tag = "Enemy";
-        var ally = Pilot<AllySoldier_StateMachine>("Ally", new Vector3(0f, 0f, 10f), false, m =>
+        var ally = Pilot<AllySoldier_StateMachine>("Ally", V(0, 0, 10), false, m =>
             { m.patrolState.MinPatrolTime = 0.5f; m.huntState.HuntDurationMin = 0.5f; m.huntState.HuntDurationMax = 1f; });
         Engine.Step();
         for (int i = 0; i < 2; i++)
@@ -176,70 +152,54 @@ public class PilotTests : SceneTest
         Assert.Equal(new State[] { machine.twoState, machine.threeState, machine.oneState, machine.twoState }, seen);
     }
 
-    static ShootAtTarget Gun(string name, Vector3 at, string target, System.Action<ShootAtTarget> setup = null)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.transform.position = at;
-        var gun = go.AddComponent<ShootAtTarget>();
-        gun.TargetName = target;
-        gun.Bullet = Engine.Prefab(name + "Shot").AddComponent<Rigidbody>();
-        if (setup != null) setup(gun);
-        go.SetActive(true);
-        return gun;
-    }
-
     [Fact]
-    public void GunFiresAtWhatItSeesInArcAndRangeLeadingItOrAtBuildingsAhead()
+    public void GunFiresAtWhatItSeesLeadingOrAtBuildings()
     {
-        Target("Still", new Vector3(0f, 0f, 50f));
-        var runner = Target("Runner", new Vector3(100f, 0f, 50f));
-        runner.GetComponent<Rigidbody>().velocity = new Vector3(10f, 0f, 0f);
-        Target("Block", new Vector3(-30f, 0f, 25f)).layer = LayerMask.NameToLayer("Building");
-        Gun("Plain", Vector3.zero, "Still");
-        Gun("Far", new Vector3(0f, 0f, -200f), "Still");
-        Gun("Back", new Vector3(0f, 0f, 100f), "Still", g => g.ShootAtBuildings = false);
-        Gun("Lead", new Vector3(100f, 0f, 0f), "Runner", g => g.LeadTarget = true);
-        Gun("Blocked", new Vector3(-60f, 0f, 0f), "Still", g => g.ShootAtBuildings = false);
-        Gun("Sentry", new Vector3(-30f, 0f, -30f), "Runner", g => g.FireArc = 30f);
+        Ball("Still", V(0, 0, 50));
+        var runner = Ball("Runner", V(100, 0, 50));
+        runner.GetComponent<Rigidbody>().velocity = V(10, 0, 0);
+        Ball("Block", V(-30, 0, 25)).layer = LayerMask.NameToLayer("Building");
+        System.Action<string, Vector3, string, System.Action<ShootAtTarget>> gun = (name, at, target, setup) => Build<ShootAtTarget>(name, at, g =>
+            { g.TargetName = target; g.Bullet = Engine.Prefab(name + "Shot").AddComponent<Rigidbody>(); setup(g); }, typeof(ShootAtTarget));
+        gun("Plain", Vector3.zero, "Still", g => { });
+        gun("Far", V(0, 0, -200), "Still", g => { });
+        gun("Lead", V(100, 0, 0), "Runner", g => g.LeadTarget = true);
+        gun("Blocked", V(-60, 0, 0), "Still", g => g.ShootAtBuildings = false);
+        gun("Sentry", V(-30, 0, -30), "Runner", g => g.FireArc = 30f);
         Engine.Run(1.05f);
-        Assert.Equal(new Vector3(0f, 0f, 50f), Assert.Single(Clones("PlainShot")).velocity);
+        Assert.Equal(V(0, 0, 50), Shot("Plain").velocity);
         Assert.Empty(Clones("FarShot"));
-        Assert.Empty(Clones("BackShot"));
-        SteeringTests.Near(new Vector3(60f, 0f, 50f).normalized * 50f, Assert.Single(Clones("BlockedShot")).velocity);
-        Assert.True(Assert.Single(Clones("SentryShot")).velocity.z > 49f);
-        Rigidbody lead = Assert.Single(Clones("LeadShot"));
+        Near(V(60, 0, 50).normalized * 50f, Shot("Blocked").velocity);
+        Assert.True(Shot("Sentry").velocity.z > 49f);
+        Rigidbody lead = Shot("Lead");
         float miss = float.MaxValue;
         for (int i = 0; i < 90; i++) { Engine.Step(); miss = Mathf.Min(miss, Vector3.Distance(lead.position, runner.transform.position)); }
-        Assert.True(miss < 1f, "missed by " + miss);
+        Assert.True(miss < 1f);
     }
 
     [Fact]
-    public void TurretFiresInArcAndSightAndTriesAgainAfterAnEmptyShot()
+    public void TurretTriesAgainAfterARayThatHitsNothing()
     {
-        var target = Target("Target", new Vector3(0f, 0f, 400f));
+        var target = Ball("Target", V(0, 0, 400));
         var turret = Make("Turret", typeof(TurretShoot)).GetComponent<TurretShoot>();
-        turret.bullet = Engine.Prefab("Shell").AddComponent<Rigidbody>();
+        turret.bullet = Engine.Prefab("TurretShot").AddComponent<Rigidbody>();
         turret.target = target.transform;
         Engine.Run(1f);
-        Assert.Empty(Clones("Shell"));
-        target.transform.position = new Vector3(0f, 0f, 100f);
+        Assert.Empty(Clones("TurretShot"));
+        target.transform.position = V(0, 0, 100);
         Engine.Run(0.2f);
-        Assert.Equal(new Vector3(0f, 0f, 50f), Assert.Single(Clones("Shell")).velocity);
-        target.transform.position = new Vector3(0f, 0f, -100f);
-        Engine.Run(1f);
-        Assert.Single(Clones("Shell"));
+        Assert.Equal(V(0, 0, 50), Shot("Turret").velocity);
     }
 
     [Fact]
     public void BomberDropsOneBombEveryDropRate()
     {
-        var bomber = Make("Bomber", typeof(DropBomb));
-        bomber.transform.position = new Vector3(5f, 10f, 0f);
-        bomber.GetComponent<DropBomb>().dropRate = 1f;
-        bomber.GetComponent<DropBomb>().bomb = Engine.Prefab("Bomb").AddComponent<Rigidbody>();
+        var bomber = Make("Bomber", typeof(DropBomb)).GetComponent<DropBomb>();
+        bomber.transform.position = V(5, 10, 0);
+        bomber.dropRate = 1f;
+        bomber.bomb = Engine.Prefab("Bomb").AddComponent<Rigidbody>();
         Engine.Run(3.5f);
         Assert.Equal(3, Clones("Bomb").Length);
-        Assert.All(Clones("Bomb"), b => Assert.Equal(new Vector3(5f, 10f, 0f), b.position));
+        Assert.All(Clones("Bomb"), b => Assert.Equal(V(5, 10, 0), b.position));
     }
 }

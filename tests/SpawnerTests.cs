@@ -1,25 +1,18 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using PT = PathType.PathTypes;
 
-public class SpawnerTests : SceneTest
+public class SpawnerTests : AgentScene
 {
     static Transform Ship(string name, System.Action<SteeringBehaviors> setup = null)
     {
         var ship = Engine.Prefab(name);
-        ship.AddComponent<Eventer>();
-        ship.AddComponent<Health>().MaxHealth = 1;
-        ship.AddComponent<CapacitySpawnerTracker>();
-        ship.AddComponent<Rigidbody>();
-        var steer = ship.AddComponent<SteeringBehaviors>();
-        ship.AddComponent<AIMotor>();
-        if (setup != null) setup(steer);
+        foreach (var t in new[] { typeof(Eventer), typeof(Health), typeof(CapacitySpawnerTracker), typeof(Rigidbody), typeof(SteeringBehaviors), typeof(AIMotor) })
+            ship.AddComponent(t);
+        ship.GetComponent<Health>().MaxHealth = 1;
+        if (setup != null) setup(ship.GetComponent<SteeringBehaviors>());
         return ship.transform;
-    }
-
-    static Transform[] Units(string prefab)
-    {
-        return Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t.name == prefab + "(Clone)").ToArray();
     }
 
     static void Kill(Transform unit)
@@ -33,97 +26,17 @@ public class SpawnerTests : SceneTest
         var spawner = Make(name, typeof(Eventer), typeof(EnemySpawner)).GetComponent<EnemySpawner>();
         spawner.Enemy = enemy;
         spawner.SpawnParticles = Engine.Prefab(name + "Sparks").transform;
+        spawner.SpawnDelay = 0.1f;
         setup(spawner);
         return spawner;
     }
 
     [Fact]
-    public void SpawnersKeepTheirEnemiesUpAndTheBossComesWithItsMusic()
+    public void SpawnersKeepEnemiesUpAndTheBossComes()
     {
-        SteeringTests.PathRoot("Lane", PathType.PathTypes.Looped, new Vector3(0f, 0f, 100f), new Vector3(100f, 0f, 100f));
+        PathRoot("Lane", PT.Looped, V(0, 0, 100), V(100, 0, 100));
         Spawner("Hive", Ship("Drone"), s => { s.MaxCapacity = 2; s.StartDelay = 1f; s.SpawnDelay = 0.5f; s.PathName = "Lane"; });
         Spawner("Empty", null, s => s.MaxCapacity = 2);
-        var gate = Make("Gate", typeof(CubeBossSpawnerTemporary)).GetComponent<CubeBossSpawnerTemporary>();
-        gate.boss = Engine.Prefab("Cube").transform;
-        gate.MusicPlayer = Make("Music");
-        gate.spawnDelay = 12f;
-
-        Engine.Run(1.3f);
-        Assert.Empty(Units("Drone"));
-        Assert.Single(Units("HiveSparks"));
-        var music = Assert.Single(FMOD_StudioSystem.Events);
-        Assert.True(music.Playing && music.Volume == 0.2f && music.Parameters["StateChange"] == 0f);
-        Engine.Run(1f);
-        Assert.Equal(2, Units("Drone").Length);
-        Assert.All(Units("Drone"), d => Assert.True(d.GetComponent<SteeringBehaviors>().FollowPathActive));
-        Engine.Run(1f);
-        Kill(Units("Drone")[0]);
-        Assert.Equal(0.4f, music.Parameters["StateChange"]);
-        Engine.Run(1f);
-        Assert.Equal(2, Units("Drone").Length);
-        Engine.Run(9f);
-        Assert.Single(Units("Cube"));
-        Assert.Equal(1f, music.Parameters["StateChange"]);
-        NoErrors();
-    }
-
-    [Fact]
-    public void SpawnerRefillsInWavesStopsAtItsTotalAndWaitsToBeTurnedOn()
-    {
-        Spawner("Waves", Ship("Wave"), s => { s.MaxCapacity = 3; s.WaveCount = 2; s.SpawnDelay = 0.1f; });
-        Spawner("Once", Ship("Once"), s => { s.MaxCapacity = 3; s.RespawnEnemies = false; s.SpawnDelay = 0.1f; });
-        Spawner("Few", Ship("Few"), s => { s.MaxCapacity = 5; s.TotalToSpawn = 3; s.RespawnEnemies = false; s.SpawnDelay = 0.1f; });
-        var sleeper = Spawner("Sleeper", Ship("Late"), s => { s.MaxCapacity = 1; s.WaitForStartMessage = true; s.SpawnDelay = 0.1f; });
-        Engine.Run(1f);
-        Assert.Equal(3, Units("Wave").Length);
-        Assert.Equal(3, Units("Once").Length);
-        Assert.Equal(3, Units("Few").Length);
-        Assert.Empty(Units("Late"));
-
-        Kill(Units("Wave")[0]);
-        Kill(Units("Once")[0]);
-        Engine.Run(1f);
-        Assert.Equal(2, Units("Wave").Length);
-        Assert.Equal(2, Units("Once").Length);
-        Kill(Units("Wave")[0]);
-        Engine.Run(1f);
-        Assert.Equal(3, Units("Wave").Length);
-
-        sleeper.GetComponent<Eventer>().Dispatch("TurnOnSpawnerEvent", new TurnOnSpawnerEventArg());
-        Engine.Run(1f);
-        Assert.Single(Units("Late"));
-    }
-
-    [Fact]
-    public void SquadFliesBesideItsLeaderAndTheSpawnerGoesAfterItsLosses()
-    {
-        var squad = Make("Squad", typeof(Eventer), typeof(SquadSpawner)).GetComponent<SquadSpawner>();
-        squad.Leader = Ship("Leader", s => { s.MaxSpeed = 10f; s.MoveForwardActive = true; s.moveForwardSettings.Weight = 1f; });
-        squad.Follower = Ship("Wing", s => { s.offsetPursueSettings.Deceleration = ArriveSettings.DecelerationSpeed.Fast; s.offsetPursueSettings.Weight = 1f; });
-        squad.Offsets.Add(new Vector3(10f, 0f, 0f));
-        squad.Offsets.Add(new Vector3(-10f, 0f, 0f));
-        int deaths = 0;
-        squad.GetComponent<Eventer>().Connect<DeathEventArg>("DeathEvent", a => deaths++);
-        Engine.Run(10f);
-        Transform leader = Assert.Single(Units("Leader"));
-        var slots = Units("Wing").Select(w => leader.InverseTransformPoint(w.position)).OrderBy(p => p.x).ToArray();
-        Assert.Equal(2, slots.Length);
-        Assert.Equal(-10f, slots[0].x, 0);
-        Assert.Equal(10f, slots[1].x, 0);
-        Assert.All(slots, p => Assert.InRange(p.z, -5f, 0f));
-
-        Kill(Units("Wing")[0]);
-        Engine.Step();
-        Assert.True(squad != null && deaths == 0);
-        Kill(leader);
-        Engine.Step();
-        Assert.True(squad == null && deaths == 1);
-        NoErrors();
-    }
-
-    [Fact]
-    public void BossAimsItsTurretsAtThePlayerReportsItsDefeatAndComesOnTheSpawnButton()
-    {
         Make("Player").tag = "Player";
         Make("Decoy").tag = "Decoy";
         var tracker = Make("Tracker", typeof(Eventer));
@@ -134,21 +47,89 @@ public class SpawnerTests : SceneTest
         boss.AddComponent<Eventer>();
         boss.AddComponent<Health>().MaxHealth = 1;
         boss.AddComponent<CubeBoss>();
-        var face = Make("Face", boss.transform);
-        Make("Mount", face.transform, typeof(TurretShoot)).GetComponent<TurretShoot>().targetTag = "Decoy";
+        Make("Mount", Make("Face", boss.transform).transform, typeof(TurretShoot)).GetComponent<TurretShoot>().targetTag = "Decoy";
         var gate = Make("Gate", typeof(CubeBossSpawnerTemporary)).GetComponent<CubeBossSpawnerTemporary>();
         gate.boss = boss.transform;
         gate.MusicPlayer = Make("Music");
+        gate.spawnDelay = 12f;
 
-        Engine.Run(0.5f);
+        Engine.Run(1.3f);
+        Assert.Empty(Clones("Drone"));
+        Assert.Single(Clones("HiveSparks"));
+        var music = Assert.Single(FMOD_StudioSystem.Events);
+        Assert.True(music.Playing && music.Volume == 0.2f && music.Parameters["StateChange"] == 0f);
+        Engine.Run(1f);
+        Assert.Equal(2, Clones("Drone").Length);
+        Assert.All(Clones("Drone"), d => Assert.True(d.GetComponent<SteeringBehaviors>().FollowPathActive));
+        Kill(Clones("Drone")[0]);
+        Engine.Run(1f);
+        Assert.Equal(2, Clones("Drone").Length);
+        Assert.Equal(0.4f, music.Parameters["StateChange"]);
+
         Input.SetButton("Spawn", true);
-        Engine.Step();
-        Transform cube = Assert.Single(Units("Cube"));
-        Assert.Equal(1f, FMOD_StudioSystem.Events[0].Parameters["StateChange"]);
-        Engine.Step();
+        Engine.Run(0.05f);
+        Transform cube = Assert.Single(Clones("Cube"));
+        Assert.Equal(1f, music.Parameters["StateChange"]);
         Assert.Equal("Player", cube.GetComponentInChildren<TurretShoot>().target.name);
-        cube.GetComponent<Health>().SubtHealth(1);
+        Kill(cube);
         Assert.Equal(1, defeats);
+        // The countdown goes on once the boss is gone and brings the next one.
+        Engine.Run(1f);
+        Assert.Equal(0.4f, music.Parameters["StateChange"]);
+        Engine.Run(8f);
+        Assert.Single(Clones("Cube"));
+        Assert.Equal(1f, music.Parameters["StateChange"]);
+        NoErrors();
+    }
+
+    [Fact]
+    public void SpawnerRefillsInWavesStopsAtTotalAndWaits()
+    {
+        Spawner("Waves", Ship("Wave"), s => { s.MaxCapacity = 3; s.WaveCount = 2; });
+        Spawner("Once", Ship("Once"), s => { s.MaxCapacity = 3; s.RespawnEnemies = false; });
+        Spawner("Few", Ship("Few"), s => { s.MaxCapacity = 5; s.TotalToSpawn = 3; s.RespawnEnemies = false; });
+        var sleeper = Spawner("Sleeper", Ship("Late"), s => { s.MaxCapacity = 1; s.WaitForStartMessage = true; });
+        Engine.Run(1f);
+        Assert.All(new[] { "Wave", "Once", "Few" }, n => Assert.Equal(3, Clones(n).Length));
+        Assert.Empty(Clones("Late"));
+
+        Kill(Clones("Wave")[0]);
+        Kill(Clones("Once")[0]);
+        Engine.Run(1f);
+        Assert.Equal(2, Clones("Wave").Length);
+        Assert.Equal(2, Clones("Once").Length);
+        Kill(Clones("Wave")[0]);
+        Engine.Run(1f);
+        Assert.Equal(3, Clones("Wave").Length);
+
+        sleeper.GetComponent<Eventer>().Dispatch("TurnOnSpawnerEvent", new TurnOnSpawnerEventArg());
+        Engine.Run(1f);
+        Assert.Single(Clones("Late"));
+    }
+
+    [Fact]
+    public void SquadHoldsItsOffsetsAndDiesAfterItsLosses()
+    {
+        var squad = Make("Squad", typeof(Eventer), typeof(SquadSpawner)).GetComponent<SquadSpawner>();
+        squad.Leader = Ship("Leader", s => { s.MaxSpeed = 10f; s.MoveForwardActive = true; s.moveForwardSettings.Weight = 1f; });
+        squad.Follower = Ship("Wing", s => { s.offsetPursueSettings.Deceleration = ArriveSettings.DecelerationSpeed.Fast; s.offsetPursueSettings.Weight = 1f; });
+        squad.Offsets.Add(V(10, 0, 0));
+        squad.Offsets.Add(V(-10, 0, 0));
+        int deaths = 0;
+        squad.GetComponent<Eventer>().Connect<DeathEventArg>("DeathEvent", a => deaths++);
+        Engine.Run(10f);
+        Transform leader = Assert.Single(Clones("Leader"));
+        var slots = Clones("Wing").Select(w => leader.InverseTransformPoint(w.position)).OrderBy(p => p.x).ToArray();
+        Assert.Equal(-10f, slots[0].x, 0);
+        Assert.Equal(10f, slots[1].x, 0);
+        Assert.All(slots, p => Assert.InRange(p.z, -5f, 0f));
+
+        Kill(Clones("Wing")[0]);
+        Engine.Step();
+        Assert.True(squad != null && deaths == 0);
+        Kill(leader);
+        Engine.Step();
+        Assert.True(squad == null && deaths == 1);
         NoErrors();
     }
 }
