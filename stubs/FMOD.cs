@@ -210,10 +210,5 @@ namespace FMOD.Studio
 
         public RESULT setValue(float value) { return Event.SetParameter(Name, value); }
 
-        public RESULT getValue(out float value)
-        {
-            Event.Parameters.TryGetValue(Name, out value);
-            return Event.Released ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
     }
 }

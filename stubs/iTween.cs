@@ -33,7 +33,7 @@ public class iTween : MonoBehaviour
     Vector3[] m_Path;              // given path, or null for a move to m_To
     Vector3 m_To;
     bool m_IsLocal, m_Orient, m_MoveToPath = true;
-    float m_Time = 1f, m_Speed = -1f, m_Delay;
+    float m_Time = 1f;
     EaseType m_Ease = EaseType.easeOutExpo;
     LoopType m_Loop = LoopType.none;
 
@@ -60,8 +60,6 @@ public class iTween : MonoBehaviour
         if (a.TryGetValue("orienttopath", out v)) tw.m_Orient = ToBool(v);
         if (a.TryGetValue("movetopath", out v)) tw.m_MoveToPath = ToBool(v);
         if (a.TryGetValue("time", out v)) tw.m_Time = ToFloat(v);
-        if (a.TryGetValue("speed", out v)) tw.m_Speed = ToFloat(v);
-        if (a.TryGetValue("delay", out v)) tw.m_Delay = ToFloat(v);
         if (a.TryGetValue("easetype", out v)) tw.m_Ease = ToEnum(v, EaseType.easeOutExpo);
         if (a.TryGetValue("looptype", out v)) tw.m_Loop = ToEnum(v, LoopType.none);
         if (a.TryGetValue("path", out v))
@@ -91,13 +89,7 @@ public class iTween : MonoBehaviour
         if (m_Dead) return;
         if ((object)m_Owner == null) { Kill(); return; } // a copy made by Instantiate carries no tween
         float dt = Time.deltaTime;
-        if (!m_Begun)
-        {
-            m_Delay -= dt;
-            if (m_Delay > 0f) return;
-            dt = -m_Delay;
-            Begin();
-        }
+        if (!m_Begun) Begin();
         if (m_Time <= 0f)
         {
             Apply(1f);
@@ -149,7 +141,6 @@ public class iTween : MonoBehaviour
         for (int i = 1; i < m_Points.Length; i++)
             m_Cumulative[i] = m_Cumulative[i - 1] + (m_Points[i] - m_Points[i - 1]).magnitude;
         m_Total = m_Cumulative[m_Points.Length - 1];
-        if (m_Speed > 0f) m_Time = m_Total / m_Speed;
     }
 
     void Apply(float percent)
@@ -229,9 +220,7 @@ public class iTween : MonoBehaviour
     static T ToEnum<T>(object v, T fallback) where T : struct
     {
         if (v is T e) return e;
-        T parsed;
-        if (v is string s && Enum.TryParse(s, true, out parsed)) return parsed;
-        if (v is int || v is long || v is short || v is byte) return (T)Enum.ToObject(typeof(T), Convert.ToInt64(v));
+        if (v is string s && Enum.TryParse(s, true, out T parsed)) return parsed;
         Debug.LogWarning("iTween: unknown " + typeof(T).Name + " '" + v + "'");
         return fallback;
     }
@@ -239,13 +228,6 @@ public class iTween : MonoBehaviour
     static Vector3[] ToPoints(object v)
     {
         if (v is Vector3[] arr) return (Vector3[])arr.Clone();
-        if (v is IList<Vector3> list) return new List<Vector3>(list).ToArray();
-        if (v is Transform[] ts)
-        {
-            Vector3[] r = new Vector3[ts.Length];
-            for (int i = 0; i < ts.Length; i++) r[i] = ts[i].position;
-            return r;
-        }
         return null;
     }
 

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
         public bool orthographic;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -52,25 +52,14 @@ namespace UnityEngine
             return new Ray(transform.position + dir * nearClipPlane, dir);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            Ray r = ScreenPointToRay(position);
-            Vector3 dir = r.direction / Vector3.Dot(r.direction, transform.forward);
-            return transform.position + dir * position.z;
-        }
     }
 
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1f, range = 10f;
     }
 
-    public class LensFlare : Behaviour
-    {
-        public Color color = Color.white;
-        public float brightness = 1f;
-    }
+    public class LensFlare : Behaviour { }
 
     public class Texture : Object { }
     public class Cubemap : Texture { }
@@ -79,7 +68,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         public Vector2 mainTextureOffset;
-        public Texture mainTexture;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Color GetColor(string property) { return m_Colors.TryGetValue(property, out Color c) ? c : Color.white; }
         public void SetColor(string property, Color value) { m_Colors[property] = value; }
@@ -90,7 +78,6 @@ namespace UnityEngine
         Material m_Material;
         public bool enabled = true, castShadows = true, receiveShadows = true, isVisible = true;
         public Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -109,11 +96,7 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool enableEmission = true, isPlaying = true;
-        public float emissionRate = 10f;
-        public Color startColor = Color.white;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public bool enableEmission = true;
     }
 
     public class Animator : Behaviour
@@ -128,13 +111,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool isPlaying;
         /// <summary>What it played, for the host to read.</summary>
         public readonly List<AudioClip> played = new List<AudioClip>();
-        public void Play() { isPlaying = true; played.Add(clip); }
-        public void Stop() { isPlaying = false; }
+        public void Play() { played.Add(clip); }
         public void PlayOneShot(AudioClip clip) { played.Add(clip); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { played.Add(clip); }
     }
 }

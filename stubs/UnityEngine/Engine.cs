@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static float s_FixedAccumulator;
 
-        internal class PendingInvoke { public MonoBehaviour target; public string method; public float at, rate; }
+        internal class PendingInvoke { public MonoBehaviour target; public string method; public float at; }
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -56,7 +56,6 @@ namespace UnityEngine
         public static void Step(float dt = 1f / 60f)
         {
             FrameCount++;
-            Time.unscaledDeltaTime = dt;
             float scaled = dt * Time.timeScale;
             StartPending();
             if (Time.timeScale > 0f)
@@ -73,7 +72,6 @@ namespace UnityEngine
             }
             Time.deltaTime = scaled;
             Time.time += scaled;
-            Time.realtimeSinceStartup += dt;
             StartPending();
             Broadcast("Update");
             RunInvokes();
@@ -167,8 +165,8 @@ namespace UnityEngine
         {
             foreach (var inv in s_Invokes.Where(i => i.at <= Time.time + 1e-5f).ToList())
             {
-                if (inv.rate > 0f) inv.at += inv.rate; else s_Invokes.Remove(inv);
-                if (inv.target == null) { s_Invokes.Remove(inv); continue; }
+                s_Invokes.Remove(inv);
+                if (inv.target == null) continue;
                 if (inv.target.gameObject.activeInHierarchy) Send(inv.target, inv.method);
             }
         }
@@ -414,13 +412,12 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, time, fixedTime, unscaledDeltaTime, realtimeSinceStartup;
+        public static float deltaTime, time, fixedTime;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get { return Engine.FrameCount; } }
         internal static void Reset()
         {
-            deltaTime = time = fixedTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            deltaTime = time = fixedTime = 0f;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
@@ -436,7 +433,6 @@ namespace UnityEngine
     {
         public static string loadedLevelName = "";
         public static int loadedLevel;
-        public static bool isEditor { get { return false; } }
         public static void LoadLevel(string name) { loadedLevelName = name; Engine.LoadLevel(); }
         public static void LoadLevel(int index) { loadedLevel = index; loadedLevelName = index.ToString(); Engine.LoadLevel(); }
         public static void Quit() { Engine.QuitRequested = true; }
@@ -491,7 +487,6 @@ namespace UnityEngine
             if (!s_Names.Contains(name)) s_Names.Add(name);
             return 8 + s_Names.IndexOf(name);
         }
-        public static string LayerToName(int layer) { return layer < 8 ? s_BuiltIn[layer] : layer - 8 < s_Names.Count ? s_Names[layer - 8] : ""; }
         public static int GetMask(params string[] names)
         {
             int mask = 0;

@@ -78,11 +78,7 @@ namespace UnityEngine
         public static float GetAxis(string name) { return s_Axes.TryGetValue(name, out float v) ? v : 0f; }
         public static bool GetButton(string name) { return s_Buttons.Contains(name); }
         public static bool GetButtonDown(string name) { return s_ButtonsDown.Contains(name); }
-        public static bool GetButtonUp(string name) { return s_ButtonsUp.Contains(name); }
-        public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
-        public static bool GetMouseButton(int button) { return s_Mouse.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return s_MouseDown.Contains(button); }
         public static string[] GetJoystickNames() { return s_Joysticks; }
     }

@@ -39,7 +39,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object other ? this == other : o == null && m_Destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return base.GetHashCode(); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -49,7 +48,6 @@ namespace UnityEngine
             if (obj.m_DestroyAt < 0f || at < obj.m_DestroyAt) obj.m_DestroyAt = at;
             Engine.s_PendingDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -69,7 +67,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
         }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
     }
 
     public sealed class GameObject : Object
@@ -118,8 +115,6 @@ namespace UnityEngine
                 foreach (var b in before) { Engine.StopCoroutines(b); Engine.Send(b, "OnDisable"); }
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -155,11 +150,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-
-        public void SendMessage(string method, object value = null)
-        {
-            foreach (var b in Engine.Behaviours(this).ToList()) Engine.Send(b, method, value);
         }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -202,7 +192,6 @@ namespace UnityEngine
         public Transform transform { get { return m_GameObject == null ? null : m_GameObject.transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() where T : class { return m_GameObject.GetComponent<T>(); }
@@ -211,7 +200,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : class { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() where T : class { return m_GameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string method, object value = null) { m_GameObject.SendMessage(method, value); }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
@@ -243,11 +231,9 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void Invoke(string method, float time) { Engine.s_Invokes.Add(new Engine.PendingInvoke { target = this, method = method, at = Time.time + time, rate = -1f }); }
-        public void InvokeRepeating(string method, float time, float rate) { Engine.s_Invokes.Add(new Engine.PendingInvoke { target = this, method = method, at = Time.time + time, rate = rate }); }
+        public void Invoke(string method, float time) { Engine.s_Invokes.Add(new Engine.PendingInvoke { target = this, method = method, at = Time.time + time }); }
         public void CancelInvoke() { Engine.s_Invokes.RemoveAll(i => i.target == (object)this); }
         public void CancelInvoke(string method) { Engine.s_Invokes.RemoveAll(i => i.target == (object)this && i.method == method); }
-        public bool IsInvoking(string method) { return Engine.s_Invokes.Any(i => i.target == (object)this && i.method == method); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string method)
@@ -256,13 +242,11 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), method);
         }
         public void StopCoroutine(string method) { Engine.s_Coroutines.RemoveAll(c => c.owner == (object)this && c.method == method); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string method;
@@ -270,15 +254,11 @@ namespace UnityEngine
         internal float waitUntil;
         internal bool done;
     }
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -327,7 +307,6 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
 
         public Transform Find(string path)
         {
@@ -355,7 +334,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
         public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
@@ -366,16 +344,6 @@ namespace UnityEngine
         {
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, worldUp);
-        }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
         }
     }
 }

@@ -5,30 +5,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f;
+        public float mass = 1f;
         public bool useGravity = true, isKinematic;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            angularVelocity += mode == ForceMode.Force ? torque / mass * Time.fixedDeltaTime : torque;
-        }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
+        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
 
         /// <summary>Pushes away from the point, less with distance, none beyond the radius.</summary>
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0f)
@@ -38,18 +21,15 @@ namespace UnityEngine
             if (radius > 0f && distance > radius) return;
             float scale = radius > 0f ? 1f - distance / radius : 1f;
             Vector3 dir = distance > 0f ? away / distance : Vector3.up;
-            AddForce(dir * force * scale, ForceMode.Impulse);
+            velocity += dir * force * scale / mass;
         }
         public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         internal void Move(float dt)
         {
             if (isKinematic) return;
-            velocity *= Mathf.Clamp01(1f - drag * dt);
-            angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
             transform.position += velocity * dt;
             float w = angularVelocity.magnitude;
             if (w > 0f) transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity / w) * transform.rotation;
@@ -79,13 +59,11 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
     }
 
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
         public GameObject gameObject { get { return transform.gameObject; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
@@ -170,12 +148,10 @@ namespace UnityEngine
             Vector3 toOther = other.WorldCenter - self.WorldCenter;
             Vector3 n = toOther.sqrMagnitude > 0f ? toOther.normalized : Vector3.up;
             Vector3 point = self.WorldCenter + n * Mathf.Min(self.WorldRadius, toOther.magnitude);
-            Vector3 va = self.attachedRigidbody != null ? self.attachedRigidbody.velocity : Vector3.zero;
-            Vector3 vb = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero;
             return new Collision
             {
-                collider = other, relativeVelocity = vb - va,
-                contacts = new[] { new ContactPoint { point = point, normal = -n, thisCollider = self, otherCollider = other } },
+                collider = other,
+                contacts = new[] { new ContactPoint { point = point, normal = -n } },
             };
         }
 
