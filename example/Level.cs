@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-static class Level
+public static class Level
 {
     static readonly List<GameObject> s_Roots = new List<GameObject>();
 

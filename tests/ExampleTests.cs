@@ -1,0 +1,19 @@
+using UnityEngine;
+using Xunit;
+
+public class ExampleTests : SceneTest
+{
+    [Fact]
+    public void LevelStartsItsMissionAndTheShipFliesAhead()
+    {
+        Application.LoadLevel("Omega");
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        Level.Build();
+        Engine.Run(4f);
+        GameObject player = GameObject.Find("PlayerRoot");
+        Assert.True(player.transform.position.z > 50f);
+        Assert.Equal("Fly to the beacon", HUDManager.Instance.ObjectiveText.GetComponent<UILabel>().text);
+        Assert.Equal("Omega", Application.loadedLevelName);
+        NoErrors();
+    }
+}
