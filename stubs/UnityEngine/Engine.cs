@@ -351,13 +351,14 @@ namespace UnityEngine
         // ---- Destroy ----
         static void ProcessDestroys()
         {
-            foreach (var o in s_PendingDestroy.ToList())
-            {
-                if (o.m_Destroyed) { s_PendingDestroy.Remove(o); continue; }
-                if (o.m_DestroyAt > Time.time + 1e-5f) continue;
-                s_PendingDestroy.Remove(o);
-                DestroyNow(o);
-            }
+            // A Destroy asked for by an OnDestroy here takes effect in the same frame.
+            List<Object> due;
+            while ((due = s_PendingDestroy.Where(o => o.m_Destroyed || o.m_DestroyAt <= Time.time + 1e-5f).ToList()).Count > 0)
+                foreach (var o in due)
+                {
+                    s_PendingDestroy.Remove(o);
+                    if (!o.m_Destroyed) DestroyNow(o);
+                }
         }
 
         internal static void DestroyNow(Object o)

@@ -62,7 +62,8 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            var found = Engine.SceneObjects().Where(o => type.IsInstanceOfType(o)).ToList();
+            var found = Engine.SceneObjects().Where(o => type.IsInstanceOfType(o)
+                && (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy).ToList();
             Array result = Array.CreateInstance(type, found.Count);
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
