@@ -39,6 +39,18 @@ public static class Level
         return rb;
     }
 
+    /// <summary>A bullet prefab: it damages what it hits and is gone on contact or after its life.</summary>
+    static GameObject Shot(string name, int damage, float life)
+    {
+        GameObject shot = Engine.Prefab(name);
+        Body(shot);
+        Sphere(shot, 0.5f);
+        Add<DamageOnCollision>(shot, d => d.Damage = damage);
+        shot.AddComponent<DestroySelfOnCollision>();
+        Add<DestroySelfTimer>(shot, d => d.Timer = life);
+        return shot;
+    }
+
     public static void Build()
     {
         Transform levelRoot = Make("LevelRoot", null).transform;
@@ -71,14 +83,9 @@ public static class Level
         // The project's collision matrix keeps the player's shots off the player's own ship.
         int shots = LayerMask.NameToLayer("PlayerProjectile");
         Physics.IgnoreLayerCollision(shots, LayerMask.NameToLayer("Player"));
-        GameObject bullet = Engine.Prefab("PlayerBullet");
+        GameObject bullet = Shot("PlayerBullet", 10, 4f);
         bullet.tag = "PlayerProjectile";
         bullet.layer = shots;
-        Body(bullet);
-        Sphere(bullet, 0.5f);
-        Add<DamageOnCollision>(bullet, d => d.Damage = 10);
-        Add<DestroySelfOnCollision>(bullet, d => { });
-        Add<DestroySelfTimer>(bullet, d => d.Timer = 4f);
 
         GameObject particles = Engine.Prefab("SpawnParticles");
         particles.AddComponent<ParticleSystem>();
@@ -96,12 +103,7 @@ public static class Level
         Add<DamageOnCollision>(missile, d => d.Damage = 40);
         Add<DestroySelfTimer>(missile, d => d.Timer = 6f);
 
-        GameObject enemyBullet = Engine.Prefab("EnemyBullet");
-        Body(enemyBullet);
-        Sphere(enemyBullet, 0.5f);
-        Add<DamageOnCollision>(enemyBullet, d => d.Damage = 2);
-        Add<DestroySelfOnCollision>(enemyBullet, d => { });
-        Add<DestroySelfTimer>(enemyBullet, d => d.Timer = 3f);
+        GameObject enemyBullet = Shot("EnemyBullet", 2, 3f);
 
         GameObject wasp = Engine.Prefab("Wasp");
         wasp.tag = "Enemy";
