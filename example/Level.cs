@@ -169,12 +169,12 @@ public static class Level
         Add<iTweenPath>(path, p =>
         {
             p.pathName = "WaspPath";
-            p.nodes.AddRange(new[] { new Vector3(-60f, 0f, 600f), new Vector3(60f, 0f, 600f) });
+            p.nodes.AddRange(new[] { new Vector3(210f, 0f, 700f), new Vector3(330f, 0f, 700f) });
         });
 
         // The spawner the kill objective starts.
         GameObject spawner = Make("EnemySpawner", null, typeof(Eventer));
-        spawner.transform.position = new Vector3(-60f, 0f, 600f);
+        spawner.transform.position = new Vector3(210f, 0f, 700f);
         Add<EnemySpawner>(spawner, s =>
         {
             s.Enemy = wasp.transform; s.WaitForStartMessage = true; s.MaxCapacity = 3; s.TotalToSpawn = 3;
@@ -189,7 +189,7 @@ public static class Level
         Add<Objective_Move>(Make("MoveObjective", tracker.transform), o =>
         {
             o.ObjectiveName = "Move"; o.ObjectiveCompletionValue = 1; o.MissionText = "Fly to the beacon";
-            o.MovePosition = new Vector3(0f, 0f, 500f);
+            o.MovePosition = new Vector3(150f, 0f, 400f);
         });
         Add<Objective_Kill>(Make("KillObjective", tracker.transform), o =>
         {
