@@ -46,7 +46,7 @@ public class PilotTests : AgentScene
         Assert.True(steer.PursuitActive);
         Assert.True(bravo.Steering.FollowPathActive && !bravo.Steering.PursuitActive);
         Rigidbody shot = Shot("Alpha");
-        Assert.True(Vector3.Dot(shot.velocity.normalized, (player.transform.position - shot.position).normalized) > 0.99f);
+        Assert.True(Vector3.Dot(shot.velocity.normalized, (player.transform.position - shot.transform.position).normalized) > 0.99f);
 
         Hit(alpha, "PlayerProjectile");
         Assert.True(steer.EvadeActive && steer.FleeActive && steer.WanderActive && !steer.PursuitActive);
@@ -173,7 +173,7 @@ public class PilotTests : AgentScene
         Assert.True(Shot("Sentry").velocity.z > 49f);
         Rigidbody lead = Shot("Lead");
         float miss = float.MaxValue;
-        for (int i = 0; i < 90; i++) { Engine.Step(); miss = Mathf.Min(miss, Vector3.Distance(lead.position, runner.transform.position)); }
+        for (int i = 0; i < 90; i++) { Engine.Step(); miss = Mathf.Min(miss, Vector3.Distance(lead.transform.position, runner.transform.position)); }
         Assert.True(miss < 1f);
     }
 

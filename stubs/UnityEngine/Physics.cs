@@ -23,9 +23,6 @@ namespace UnityEngine
             Vector3 dir = distance > 0f ? away / distance : Vector3.up;
             velocity += dir * force * scale / mass;
         }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         internal void Move(float dt)
         {
