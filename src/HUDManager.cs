@@ -40,19 +40,10 @@ public class HUDManager : MonoBehaviour
             return;
         }
 
-        Transform t = go.transform;
-        Vector3 position = t.localPosition;
-        Quaternion rotation = t.localRotation;
-        Vector3 scale = t.localScale;
-
-        t.parent = transform;
-
-        t.localPosition = position;
-        t.localRotation = rotation;
-        t.localScale = scale;
+        go.transform.SetParent(transform, false);
 
         //the HUD camera draws by layer
-        SetLayer(t, gameObject.layer);
+        SetLayer(go.transform, gameObject.layer);
     }
 
     private static void SetLayer(Transform t, int layer)

@@ -67,11 +67,7 @@ public class MusicPlayer : MonoBehaviour
         }
 
         // The music follows this object.
-        FMOD.Studio.ATTRIBUTES_3D attributes = new FMOD.Studio.ATTRIBUTES_3D();
-        attributes.position = FMOD.Studio.UnityUtil.toFMODVector(transform.position);
-        attributes.forward = FMOD.Studio.UnityUtil.toFMODVector(transform.forward);
-        attributes.up = FMOD.Studio.UnityUtil.toFMODVector(transform.up);
-        m_Music.set3DAttributes(attributes);
+        SoundController.Place(m_Music, transform);
     }
 
     private void StartMusic()

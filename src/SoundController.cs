@@ -22,7 +22,7 @@ public class SoundController : MonoBehaviour
         {
             if (attached.Follow)
             {
-                Place(attached.Instance);
+                Place(attached.Instance, transform);
             }
         }
     }
@@ -31,8 +31,7 @@ public class SoundController : MonoBehaviour
     {
         foreach (AttachedEvent attached in m_Events.Values)
         {
-            attached.Instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-            attached.Instance.release();
+            Release(attached.Instance);
         }
         m_Events.Clear();
     }
@@ -63,7 +62,7 @@ public class SoundController : MonoBehaviour
         }
 
         attached.Follow = Follow;
-        Place(attached.Instance);
+        Place(attached.Instance, transform);
 
         if (Play)
         {
@@ -84,8 +83,7 @@ public class SoundController : MonoBehaviour
         AttachedEvent attached;
         if (m_Events.TryGetValue(asset.path, out attached))
         {
-            attached.Instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-            attached.Instance.release();
+            Release(attached.Instance);
             m_Events.Remove(asset.path);
         }
     }
@@ -112,7 +110,14 @@ public class SoundController : MonoBehaviour
         }
     }
 
-    private void Place(FMOD.Studio.EventInstance instance)
+    private static void Release(FMOD.Studio.EventInstance instance)
+    {
+        instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        instance.release();
+    }
+
+    //puts the event where t is, facing as t faces
+    public static void Place(FMOD.Studio.EventInstance instance, Transform transform)
     {
         FMOD.Studio.ATTRIBUTES_3D attributes = new FMOD.Studio.ATTRIBUTES_3D();
         attributes.position = FMOD.Studio.UnityUtil.toFMODVector(transform.position);
