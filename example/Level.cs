@@ -51,7 +51,15 @@ public static class Level
         return shot;
     }
 
-    public static void Build()
+    /// <summary>Loads the level as the engine would: its name, the cursor at the centre, its scene.</summary>
+    public static void Load()
+    {
+        Application.LoadLevel("Omega");
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        Build();
+    }
+
+    static void Build()
     {
         Transform levelRoot = Make("LevelRoot", null).transform;
 

@@ -24,9 +24,7 @@ static class Program
         script = script.OrderBy(s => float.Parse(s[0], Inv)).ToList();
 
         Engine.Reset();
-        Application.LoadLevel("Omega");
-        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-        Level.Build();
+        Level.Load();
 
         int next = 0, lastReport = -1;
         while (Time.time < seconds)

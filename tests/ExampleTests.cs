@@ -6,9 +6,7 @@ public class ExampleTests : SceneTest
     [Fact]
     public void LevelStartsItsMissionAndTheShipFliesAhead()
     {
-        Application.LoadLevel("Omega");
-        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-        Level.Build();
+        Level.Load();
         Engine.Run(4f);
         GameObject player = GameObject.Find("PlayerRoot");
         Assert.True(player.transform.position.z > 50f);
