@@ -81,6 +81,8 @@ public static class Level
         GameObject fader = Make("ScreenFader", null);
         Make("FaderScreen", fader.transform, typeof(UISprite));
         fader.AddComponent<SceneFadeInOut>();
+        fader.AddComponent<PauseManager>();
+        Make("Pause Menu", levelRoot);
 
         // The camera; the player's scripts look it up when they wake.
         GameObject cam = Make("Main Camera", null, typeof(Camera));

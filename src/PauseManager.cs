@@ -60,9 +60,10 @@ public class PauseManager : MonoBehaviour {
 			Debug.Log("Game Paused.");
 			Time.timeScale = 0f;
 			SetActiveHUD(false);
-			// A fresh pause UI is spawned on every pause. Unpausing destroys all children of the
-			// pause menu.
-			UnityTool.InstantiateFromPrefab("PauseUI").transform.parent = m_PauseMenu.transform;
+			// A fresh pause UI is spawned under the pause menu, when there is one, on every pause.
+			// Unpausing destroys all children of the pause menu.
+			if(m_PauseMenu)
+				UnityTool.InstantiateFromPrefab("PauseUI").transform.parent = m_PauseMenu.transform;
 		}
 		IsPaused = !IsPaused;
 	}

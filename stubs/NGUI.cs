@@ -41,6 +41,7 @@ public class UIToggle : MonoBehaviour
 public class UIButton : MonoBehaviour
 {
     public bool isEnabled = true;
+    public List<EventDelegate> onClick = new List<EventDelegate>();
 }
 
 public class UICamera : MonoBehaviour

@@ -85,9 +85,10 @@ public class SceneFlowTests : SceneTest
         Assert.Equal(1, menu.transform.childCount);
         Assert.Equal(0f, Time.timeScale);
 
-        pauser.TogglePause();
+        EventDelegate.Execute(GameObject.Find("Pause Menu/PauseUI(Clone)/Resume").GetComponent<UIButton>().onClick);
         Engine.Step();
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(pauser.GetIsPaused());
         Assert.True(icon.activeSelf);
         Assert.Equal(0, menu.transform.childCount);
         NoErrors();
@@ -135,7 +136,7 @@ public class SceneFlowTests : SceneTest
     }
 
     [Fact]
-    public void LogosMovesTheCameraInTwoStagesThenSwitchesScene()
+    public void LogosMovesTheCameraInTwoStagesThenSwitchesSceneWithTimeRunning()
     {
         var cam = Make("Main Camera", typeof(Camera)).transform;
         var logos = Make("Logos", typeof(SwitchScene), typeof(Logos));
@@ -151,10 +152,13 @@ public class SceneFlowTests : SceneTest
         Engine.Run(3f);
         Assert.InRange(cam.position.x, x + 10f, 69f);
         Assert.False(Logged(LogType.Log, "Switching scene"));
-        Press("Jump");
+        // Pause also reaches the fader's PauseManager, with no pause menu in the intro.
+        Press("Pause");
         Assert.True(Logged(LogType.Log, "Switching scene to MainMenu"));
+        Assert.Equal(0f, Time.timeScale);
         Engine.Run(3.5f);
         Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Equal(1f, Time.timeScale);
         NoErrors();
     }
 
