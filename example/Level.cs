@@ -108,8 +108,8 @@ public static class Level
         Body(missile);
         Sphere(missile, 1f);
         missile.AddComponent<SteeringBehaviors>();
-        missile.AddComponent<AIMotor>();
-        missile.AddComponent<SeekingMissile>();
+        Add<AIMotor>(missile, m => m.Active = false);
+        Add<SeekingMissile>(missile, m => m.trackSpeed = 150f);
         Add<DamageOnCollision>(missile, d => d.Damage = 40);
         Add<DestroySelfTimer>(missile, d => d.Timer = 6f);
 
@@ -152,14 +152,13 @@ public static class Level
         Add<ShootSecondary>(gun, s => s.projectile = missile.GetComponent<Rigidbody>());
         cam.AddComponent<CameraController>();
 
-        // The base: six building segments. Until its count is taken a segment reads healthy only with
-        // more than 20 pieces, so each holds 21.
+        // The base: six building segments of twelve pieces.
         Transform buildings = Make("Level", levelRoot).transform;
         for (int i = 0; i < 6; i++)
         {
             GameObject segment = Make("Buildings_Segment_" + (i + 1), buildings);
             segment.transform.position = new Vector3(-750f + 250f * i, -100f, 600f);
-            for (int j = 0; j < 21; j++)
+            for (int j = 0; j < 12; j++)
             {
                 GameObject piece = Make("Building_" + (j + 1), segment.transform);
                 piece.tag = "Environment";

@@ -21,6 +21,7 @@ public class AllySoldier_HuntState : State
 	{
         stateMachine.Steering.SeekActivate(stateMachine.CurrentTarget, 1.0f);
         huntTimer = 0.0f;
+        stateMachine.Steering.MaxSpeed = HuntSpeed;
 		// Shooting is turned back off when patrol starts.
 		stateMachine.ShootTarget.IsActive = true;
     }

@@ -21,6 +21,7 @@ public class AllySoldier_PatrolState : State
         // Only the minimum timer is reset; checkForTargetTimer keeps its leftover value, so the
         // first search may come at once.
         minPatrolTimer = MinPatrolTime;
+        stateMachine.Steering.MaxSpeed = PatrolSpeed;
         stateMachine.Steering.FollowPathResume();
         stateMachine.ShootTarget.IsActive = false;
     }

@@ -15,6 +15,7 @@ public class BuildingSegment : MonoBehaviour {
 	int m_MinimumLosses = 20;
 	public float LossPercentage = 0.5f;
     int m_OriginalBuildingCount = 20;
+	bool m_Counted;
 
     void Awake()
     {
@@ -38,7 +39,10 @@ public class BuildingSegment : MonoBehaviour {
 	public float GetHealth()
 	{
 		// Health is 1 at the original count and 0 once the loss share is gone, e.g. 40 buildings
-		// at 0.5 gives 30 left → (30-20)/(40-20) = 0.5.
+		// at 0.5 gives 30 left → (30-20)/(40-20) = 0.5. A segment reads as standing until it is
+		// counted.
+		if (!m_Counted)
+			return 1f;
 		return (float)(m_Buildings.Count - m_MinimumLosses) / (float)(m_OriginalBuildingCount - m_MinimumLosses);
 	}
 	
@@ -49,6 +53,7 @@ public class BuildingSegment : MonoBehaviour {
 		m_MinimumLosses = m_Buildings.Count - (int)(m_Buildings.Count * LossPercentage);
         // With no buildings both values become 0 and GetHealth divides zero by zero.
         m_OriginalBuildingCount = m_Buildings.Count;
+		m_Counted = true;
     }
 
 	

@@ -135,7 +135,7 @@ public class MissionController : MonoBehaviour
         {
             m_MissionIndex++;
             // Names in Objectives must match registered ObjectiveName values.
-            m_CurrentObjective = s_Objectives[Objectives[m_MissionIndex].Name];
+            s_Objectives.TryGetValue(Objectives[m_MissionIndex].Name, out m_CurrentObjective);
 
             if (m_CurrentObjective == null)
             {

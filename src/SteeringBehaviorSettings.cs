@@ -350,7 +350,7 @@ public class FollowPathSettings
 			
 			if (pt != null)
 			{
-				// Without a PathType component, the default enum value Normal stays in place.
+				// Without a PathType component, the default enum value Standard stays in place.
 				TypeOfPath = pt.Type;
 			}
 			else
@@ -363,8 +363,8 @@ public class FollowPathSettings
 			
 			if (TypeOfPath == PathType.PathTypes.Random)
 			{
-				// The int overload of Random.Range excludes path.Count - 1.
-				CurrentWaypointIndex = UnityEngine.Random.Range(0, path.Count - 1);
+				// The int overload of Random.Range excludes the upper bound.
+				CurrentWaypointIndex = UnityEngine.Random.Range(0, path.Count);
 				CurrentWaypoint = path[currentWaypointIndex];			
 			}
 			else

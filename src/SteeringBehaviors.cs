@@ -940,20 +940,22 @@ public class SteeringBehaviors : MonoBehaviour
     public Vector3 Alignment()
     {
         Vector3 averageHeading = new Vector3(0.0f, 0.0f, 0.0f);
+        int neighborCount = 0;
 
         foreach (var groupNeighbor in groupBehaviorSettings.Group)
         {
             if (groupNeighbor != gameObject)
             {
                 averageHeading += groupNeighbor.transform.forward;
+                neighborCount++;
             }
         }
 
         // Group contains this object too (FindNeighbors does not skip it), so the average divides
-        // by a count that includes self even though self's heading was not summed.
-        if (groupBehaviorSettings.Group.Count > 0)
+        // by the neighbours summed, not by the group's count.
+        if (neighborCount > 0)
         {
-            averageHeading /= groupBehaviorSettings.Group.Count;
+            averageHeading /= neighborCount;
             averageHeading -= transform.forward;
         }
 
@@ -964,20 +966,21 @@ public class SteeringBehaviors : MonoBehaviour
     {
         Vector3 centerOfMassVector = new Vector3(0.0f, 0.0f, 0.0f);
         Vector3 steeringForce = new Vector3(0.0f, 0.0f, 0.0f);
+        int neighborCount = 0;
 
         foreach (var groupNeighbor in groupBehaviorSettings.Group)
         {
             if (groupNeighbor != gameObject)
             {
                 centerOfMassVector += groupNeighbor.transform.position;
+                neighborCount++;
             }
         }
 
-        if (groupBehaviorSettings.Group.Count > 0)
+        // The centre of mass of the neighbours summed, as in Alignment.
+        if (neighborCount > 0)
         {
-            // Same count as in Alignment, so the centre is pulled toward the world origin by one
-            // empty share when self is in the group.
-            centerOfMassVector /= groupBehaviorSettings.Group.Count;
+            centerOfMassVector /= neighborCount;
             steeringForce = Seek((centerOfMassVector));
         }
 

@@ -230,15 +230,14 @@ internal static class UnityTool
     }
 
     /// <summary>
-    /// Scans every object carrying the tag and returns the last one found inside the view distance
-    /// and the view cone, not the nearest one. Returns null when none qualifies.
+    /// Scans every object carrying the tag and returns the nearest one inside the view distance
+    /// and the view cone. Returns null when none qualifies.
     /// </summary>
     public static GameObject CheckForNewTarget(string targetTag, Transform self, float viewDistance, float viewHalfArc)
     {
         GameObject returnObject = null;
         float viewDistSqr = viewDistance * viewDistance;
-        // Every candidate that gets this far is already within viewDistSqr, which is always below
-        // twice that value, so this test never rejects one.
+        // The nearest find so far; each closer one in view replaces it.
         float resetViewDistSqr = viewDistSqr * 2;
         float viewCosAngle = Mathf.Cos(viewHalfArc * 0.0174532924f);
 
@@ -258,6 +257,7 @@ internal static class UnityTool
                     if (dirVecSqrMag < resetViewDistSqr)
                     {
                         returnObject = enemy;
+                        resetViewDistSqr = dirVecSqrMag;
                     }
                 }
             }

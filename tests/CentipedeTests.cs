@@ -140,9 +140,11 @@ public class CentipedeTests : SceneTest
         var sprite = bar.GetComponent<UISprite>();
         Make("ScreenFader", typeof(SceneFadeInOut));
         Make("FaderScreen", typeof(UISprite));
-        Engine.Run(0.1f);
-        // Joins once the segments have their baseline: before it, fewer than 20 buildings read -Infinity.
+        // From the first frame: a segment reads as standing until its buildings are counted.
         Make("Tracker", typeof(Eventer), typeof(Tracker));
+        Engine.Step();
+        Assert.Equal(1f, BuildingSegment.GetSegmentHeath(BuildingSegment.Segment.Section2));
+        Engine.Run(0.1f);
         Assert.Equal(1f, sprite.fillAmount);
 
         // Five buildings at LossPercentage 0.5: three must stay, so one loss is half the health.

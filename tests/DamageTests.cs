@@ -62,10 +62,12 @@ public class DamageTests : SceneTest
         heal.HealDelay = 0.5f;
         heal.HealAmnt = 4;
 
-        Engine.Run(0.4f);
+        Engine.Run(0.1f);
+        Assert.NotNull(GameObject.Find("HUDHitTickMark(Clone)").GetComponent<UISprite>());
+        Engine.Run(0.3f);
+        Assert.Null(GameObject.Find("HUDHitTickMark(Clone)"));
         Health health = drone.GetComponent<Health>();
         Assert.Equal(4, health.GetCurrentHealth());
-        Assert.NotNull(GameObject.Find("HUDHitTickMark(Clone)"));
         Assert.True(fire.enableEmission);
 
         drone.transform.position = new Vector3(8f, 0f, 0f);

@@ -142,6 +142,15 @@ public class MissionTests : SceneTest
         Make("Tracker", typeof(MissionController)).GetComponent<MissionController>().Objectives.Add(new MissionController.Objective { Name = "Nothing" });
         Engine.Run(3f);
         Assert.True(Logged(LogType.Log, "No objectives to start."));
+
+        Engine.Reset();
+        controller = Make("Tracker", typeof(MissionController)).GetComponent<MissionController>();
+        controller.MissionStartDelay = 0.5f;
+        Objective<MissionObjective>("Known").ObjectiveCompletionValue = 0;
+        foreach (string name in new[] { "Known", "Unknown" }) controller.Objectives.Add(new MissionController.Objective { Name = name });
+        Engine.Run(1f);
+        Assert.True(Logged(LogType.Log, "Could not find objective with that name."));
+        Assert.Single(Debug.Logs, l => l.Value == "Finished objective: Known");
         NoErrors();
     }
 

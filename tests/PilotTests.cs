@@ -125,18 +125,28 @@ public class PilotTests : AgentScene
         drone.tag = "Enemy";
         drone.transform.position = V(0, 0, 50);
         Make("Behind").tag = "Enemy";
+        // Found after the nearer drone, also in view: the ally takes the nearest.
+        var farther = Make("Farther");
+        farther.tag = "Enemy";
+        farther.transform.position = V(0, 0, 100);
         var ally = Pilot<AllySoldier_StateMachine>("Ally", V(0, 0, 10), false, m =>
-            { m.patrolState.MinPatrolTime = 0.5f; m.huntState.HuntDurationMin = 0.5f; m.huntState.HuntDurationMax = 1f; });
+        {
+            m.patrolState.MinPatrolTime = 0.5f; m.huntState.HuntDurationMin = 0.5f; m.huntState.HuntDurationMax = 1f;
+            m.patrolState.PatrolSpeed = 20f; m.huntState.HuntSpeed = 60f;
+        });
         Engine.Step();
         for (int i = 0; i < 2; i++)
         {
+            Assert.Equal(20f, ally.Steering.MaxSpeed);
             Assert.InRange(Until(() => ally.Steering.SeekActive), 0.45f, 0.65f);
             Assert.True(ally.ShootTarget.IsActive && ally.ShootTarget.Target == drone && ally.Steering.seekSettings.TargetObject == drone);
+            Assert.Equal(60f, ally.Steering.MaxSpeed);
             Assert.InRange(Until(() => !ally.Steering.SeekActive), 0.95f, 1.05f);
             Assert.False(ally.ShootTarget.IsActive);
         }
         Until(() => ally.Steering.SeekActive);
         Object.Destroy(drone);
+        Object.Destroy(farther);
         Engine.Run(0.1f);
         Assert.False(ally.Steering.SeekActive || ally.ShootTarget.IsActive);
         Engine.Run(1f);

@@ -174,6 +174,15 @@ public class SteeringTests : AgentScene
         List<int> jumps = walks[PT.Random];
         for (int i = 1; i < jumps.Count; i++) Assert.NotEqual(jumps[i - 1], jumps[i]);
         Assert.Equal(3, jumps.Distinct().Count());
+        // A random path may start at any node, the last one too.
+        var starter = Agent("Starter", Vector3.zero);
+        var starts = new List<int>();
+        for (int i = 0; i < 20; i++)
+        {
+            starter.FollowPathActivate("RandomPath", 1f, 1f);
+            starts.Add(starter.followPathSettings.CurrentWaypointIndex);
+        }
+        Assert.Equal(new[] { 0, 1, 2 }, starts.Distinct().OrderBy(i => i));
     }
 
     [Fact]
@@ -196,19 +205,23 @@ public class SteeringTests : AgentScene
     {
         System.Action<SteeringBehaviors> flock = s =>
             { s.tag = "Enemy"; s.SeparationActive = true; s.groupBehaviorSettings.GroupName = "A"; s.groupBehaviorSettings.NeighborhoodRadius = 20f; };
-        var self = Agent("Self", Vector3.zero, flock);
-        var mate = Agent("Mate", V(2, 0, 0), flock);
+        // Away from the world origin, so an average over the wrong count pulls toward it.
+        var self = Agent("Self", V(100, 0, 0), flock);
+        var mate = Agent("Mate", V(102, 0, 0), flock);
         mate.transform.forward = Vector3.right;
-        Agent("Far", V(0, 0, 50), flock);
-        Agent("Stranger", V(-1, 0, 0), s => { flock(s); s.groupBehaviorSettings.GroupName = "B"; });
-        Agent("Untagged", V(0, 0, 1), s => { flock(s); s.tag = "Untagged"; });
+        Agent("Far", V(100, 0, 50), flock);
+        Agent("Stranger", V(99, 0, 0), s => { flock(s); s.groupBehaviorSettings.GroupName = "B"; });
+        Agent("Untagged", V(100, 0, 1), s => { flock(s); s.tag = "Untagged"; });
 
         self.FindNeighbors();
         Assert.Equal(new[] { self.gameObject, mate.gameObject }, self.groupBehaviorSettings.Group);
         Near(V(-0.5f, 0, 0), self.Separation());
-        // Self counts in the group size, as the code notes: right / 2 - forward.
-        Near(V(0.5f, 0, -1), self.Alignment());
+        // Averages over the one neighbour, not the group that holds self too.
+        Near(V(1, 0, -1), self.Alignment());
         Near(V(35, 0, 0), self.Cohesion());
+        mate.gameObject.tag = "Untagged";
+        self.FindNeighbors();
+        Near(Vector3.zero, self.Cohesion());
     }
 
     [Fact]
