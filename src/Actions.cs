@@ -21,8 +21,8 @@ public class Actions : MonoBehaviour, IActionCollection
 	
 	private void Update () 
 	{
-        // Advances by a fixed 1/60 of a second per frame, whatever the real frame time is.
-        float Dt = 1f / 60f;
+        // Advances by the frame's time, so durations are in seconds at any frame rate.
+        float Dt = Time.deltaTime;
         // The leftover time is ignored, since the root has no parent to pass it to.
         m_actionList.Update(Dt);
 	}

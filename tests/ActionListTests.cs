@@ -53,6 +53,14 @@ public class ActionListTests : SceneTest
         Assert.Equal(1, calls);
         Assert.Equal(0.2f, left, 4);
         Assert.True(seq.Finished);
+
+        // The component advances by the frame's time, and a zero duration lands on its end value.
+        IActionGroup timed = actions.AddActionSequence();
+        timed.AddActionFloat(this, "Value", 3f, 0f);
+        timed.AddActionDouble(this, "Precise", 1.0, 1f);
+        for (int i = 0; i < 15; i++) Engine.Step(1f / 30f);
+        Assert.Equal(3f, Value);
+        Assert.Equal(0.5, Precise, 3);
     }
 
     [Fact]

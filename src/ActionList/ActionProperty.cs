@@ -422,8 +422,8 @@ namespace ActionList
             }
 
             // Ease functions take and give 0..1. For example, QuadIn at half time gives 0.25
-            // progress.
-            float percentDone = m_easeFunc(m_timeSoFar / m_duration);
+            // progress. A zero duration is done at once.
+            float percentDone = m_easeFunc(m_duration > 0 ? m_timeSoFar / m_duration : 1f);
             this.Interpolate(percentDone);
 
             return timeLeft;
