@@ -42,8 +42,7 @@ public class DrawOnMiniMap : MonoBehaviour
 
 	void Start ()
 	{
-		// Start still calls m_MiniMapObject.transform below, so a missing anchor throws after the
-		// error is logged.
+		// Without the anchor the icon is parented when Update finds it.
 		m_MiniMapObject = GameObject.Find("MiniMapAnchor");
 		
 		if(m_MiniMapObject == null)
@@ -58,8 +57,11 @@ public class DrawOnMiniMap : MonoBehaviour
 		// Clear3DLock turns the text on, so DrawText is set afterwards to keep it hidden.
 		m_HudIndicator.DrawText = false;
 		m_HudIndicator.SetSize(Size);
-		m_HudIndicator.transform.parent = m_MiniMapObject.transform;
-		m_HudIndicator.transform.localScale = Vector3.one;
+		if(m_MiniMapObject != null)
+		{
+			m_HudIndicator.transform.parent = m_MiniMapObject.transform;
+			m_HudIndicator.transform.localScale = Vector3.one;
+		}
 	}
 
 	/// <summary>
@@ -104,6 +106,8 @@ public class DrawOnMiniMap : MonoBehaviour
 			if(m_MiniMapObject != null)
 			{
 				Debug.Log("Reassigned mini map object.");
+				m_HudIndicator.transform.parent = m_MiniMapObject.transform;
+				m_HudIndicator.transform.localScale = Vector3.one;
 			}
 		}
 	}

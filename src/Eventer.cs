@@ -105,7 +105,7 @@ public class Eventer : MonoBehaviour
         /// <param name="arg">An argument that is expected to satisfy object is T.</param>
         public override bool Invoke(object arg)
         {
-            // A null arg fails this test, and the error log below then calls GetType on it.
+            // A null arg fails this test and is logged below as null.
             if (arg is T)
             {
                 T arg_dbg = (T)arg;
@@ -139,7 +139,7 @@ public class Eventer : MonoBehaviour
             Debug.LogError(string.Format("Event was invoked with invalid arguments for handler. " +
                 "Handler {0}.{1} expected {2} but got {3}",
                 m_internalHandler.Method.ReflectedType, m_internalHandler.Method.Name,
-                typeof(T), arg.GetType()));
+                typeof(T), arg == null ? "null" : arg.GetType().ToString()));
             // A type mismatch is logged but the handler is kept, so one bad dispatch does not
             // unbind it.
             return true;

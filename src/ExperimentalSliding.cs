@@ -57,6 +57,7 @@ public class ExperimentalSliding : UnityEngine.MonoBehaviour
 		parTable.Add("islocal", m_UseLocalCoordinates);
 		parTable.Add ("position", m_PanelTarget.transform.transform.localPosition);
 		parTable.Add("time", m_Duration);
+		parTable.Add("easetype", m_EaseType);
 		// The parent of this object is moved, not this object itself.
 		iTween.MoveTo(this.gameObject.transform.parent.gameObject,parTable);
 
@@ -66,6 +67,7 @@ public class ExperimentalSliding : UnityEngine.MonoBehaviour
 		// Read before the first tween updates, so the target gets the parent's original position.
 		parTable.Add ("position", this.gameObject.transform.parent.localPosition);
 		parTable.Add("time", m_Duration);
+		parTable.Add("easetype", m_EaseType);
 		iTween.MoveTo(m_PanelTarget,parTable);
 	}
 

@@ -91,7 +91,10 @@ public class MissionDirectives : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		InitializeDirectiveComponents();
+		if(m_currentDirective < DirectiveTexts.Count)
+		{
+			InitializeDirectiveComponents();
+		}
 	}
 	
 	// Update is called once per frame
@@ -162,7 +165,6 @@ public class MissionDirectives : MonoBehaviour
 
 	private void InitializeDirectiveComponents()
 	{
-		// Start throws if DirectiveTexts is empty.
 		m_UILabel.text = DirectiveTexts[m_currentDirective];
 
 		if(m_textTypeWriter)

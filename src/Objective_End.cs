@@ -98,10 +98,13 @@ public class Objective_End : MissionObjective
         UnityEngine.Object.Destroy(hudIndicator.gameObject);
         UnityEngine.Object.Destroy(hudDirectionIndicator.gameObject);
 		
-		// Relies on m_Actions and m_Widget being set in the MissionText branch of
-		// OnObjectiveStart. The panel fades out over 1.5 s.
-		IActionGroup ag = m_Actions.AddActionSequence();
-		ag.AddActionFloat(m_Widget, "alpha", 0.0f, 1.5f, ActionList.EaseFunctions.QuadOut);
+		// m_Actions and m_Widget are set in the MissionText branch of OnObjectiveStart; the panel
+		// that faded in fades out over 1.5 s.
+		if(m_Actions != null)
+		{
+			IActionGroup ag = m_Actions.AddActionSequence();
+			ag.AddActionFloat(m_Widget, "alpha", 0.0f, 1.5f, ActionList.EaseFunctions.QuadOut);
+		}
 
         // A GameObject named "Tracker" with an Eventer must exist to receive the victory event.
         GameObject tracker = GameObject.Find("Tracker");

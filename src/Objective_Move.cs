@@ -120,9 +120,12 @@ public class Objective_Move : MissionObjective
     {
         Destroy(hudIndicator.gameObject);
         Destroy(hudDirectionIndicator.gameObject);
-		//fade out text
-		ActionList.IActionGroup seq0 = m_Actions.AddActionSequence();
-		((ActionList.IActionCollection)seq0).AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
+		//fade out text, if it faded in
+		if(m_Actions != null)
+		{
+			ActionList.IActionGroup seq0 = m_Actions.AddActionSequence();
+			((ActionList.IActionCollection)seq0).AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
+		}
 		Debug.Log("Objective Move: Done");
     }
 }

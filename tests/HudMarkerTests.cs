@@ -135,5 +135,15 @@ public class HudMarkerTests : SceneTest
         Engine.Step();
         Assert.True(icon == null);
         NoErrors();
+
+        // An anchor that comes after the icon's start takes the icon when it comes.
+        GameObject anchor = GameObject.Find("MiniMapAnchor");
+        anchor.SetActive(false);
+        Make("Scout", typeof(DrawOnMiniMap));
+        Engine.Step();
+        anchor.SetActive(true);
+        Engine.Step();
+        Assert.Equal(Vector3.one, anchor.transform.GetChild(0).localScale);
+        Assert.Single(Debug.Logs, l => l.Key == LogType.Error);
     }
 }

@@ -67,6 +67,7 @@ public class MissionTests : SceneTest
         kill.KillObjectsWithTags.Add(new Objective_Kill.EntityInfo { InternalIdentifier = "Enemy" });
         var end = Objective<Objective_End>("End");
         end.MoveDestination = Make("Home").transform;
+        end.MissionText = null;
         GameObject[] targets = { Make("Drone"), Make("Drone"), Make("Wasp") };
         targets[2].tag = "Enemy";
         Transform player = GameObject.Find("PlayerRoot").transform;
