@@ -361,16 +361,20 @@ public class FollowPathSettings
 			// Squared so the distance test can use sqrMagnitude. A distance of 10 gives 100.
 			AcceptableDistanceSq = AcceptableDistance * AcceptableDistance;
 			
-			if (TypeOfPath == PathType.PathTypes.Random)
+			// Without an iTweenPath there is no waypoint to pick.
+			if (path != null)
 			{
-				// The int overload of Random.Range excludes the upper bound.
-				CurrentWaypointIndex = UnityEngine.Random.Range(0, path.Count);
-				CurrentWaypoint = path[currentWaypointIndex];			
-			}
-			else
-			{
-				CurrentWaypointIndex = 0;
-				CurrentWaypoint = path[0];		
+				if (TypeOfPath == PathType.PathTypes.Random)
+				{
+					// The int overload of Random.Range excludes the upper bound.
+					CurrentWaypointIndex = UnityEngine.Random.Range(0, path.Count);
+					CurrentWaypoint = path[currentWaypointIndex];			
+				}
+				else
+				{
+					CurrentWaypointIndex = 0;
+					CurrentWaypoint = path[0];		
+				}
 			}
 		}
 		else

@@ -735,18 +735,26 @@ public class SteeringBehaviors : MonoBehaviour
     //
     public Vector3 FollowPath()
     {
+        // A path that could not be loaded gives no force.
+        if (followPathSettings.Path == null)
+        {
+            return Vector3.zero;
+        }
+
         // Arriving within AcceptableDistance advances to the next waypoint, the same frame before
         // steering.
         if (Vector3.Distance(followPathSettings.CurrentWaypoint, transform.position) < followPathSettings.AcceptableDistance)
         {
+            Vector3 reachedWaypoint = followPathSettings.CurrentWaypoint;
             FollowPath_SetNextWaypoint();
 
-            if (followPathSettings.UseWaypointVariation)
+            // Only a newly picked waypoint is varied, so the end of a standard path holds still.
+            if (followPathSettings.UseWaypointVariation && followPathSettings.CurrentWaypoint != reachedWaypoint)
             {
                 // Offsets lie only in the positive octant, so variation always shifts waypoints
                 // toward +x, +y and +z.
                 var waypointVariation = new Vector3(Random.Range(0, 1.0f), Random.Range(0, 1.0f), Random.Range(0, 1.0f));
-                Vector3.ClampMagnitude(waypointVariation, 1.0f);
+                waypointVariation = Vector3.ClampMagnitude(waypointVariation, 1.0f);
                 waypointVariation *= followPathSettings.WaypointVariationDistance;
                 waypointVariation += followPathSettings.CurrentWaypoint;
                 followPathSettings.CurrentWaypoint = waypointVariation;
@@ -858,9 +866,10 @@ public class SteeringBehaviors : MonoBehaviour
             Vector3 worldOffset = leader.transform.position + leader.transform.TransformDirection(localOffset);
             Vector3 toOffset = worldOffset - transform.position;
 
-            // Divides by the summed speeds of both bodies. If both are at rest this is zero over
-            // zero or infinite and gives an unusable prediction.
-            float lookAheadTime = toOffset.magnitude / (transform.rigidbody.velocity.magnitude + leader.rigidbody.velocity.magnitude);
+            // Divides by the summed speeds of both bodies; with both at rest there is nothing to
+            // look ahead for.
+            float summedSpeed = transform.rigidbody.velocity.magnitude + leader.rigidbody.velocity.magnitude;
+            float lookAheadTime = summedSpeed > 0 ? toOffset.magnitude / summedSpeed : 0f;
 
             Vector3 predictedTarget = worldOffset + leader.rigidbody.velocity * lookAheadTime;
 
@@ -929,8 +938,11 @@ public class SteeringBehaviors : MonoBehaviour
                 Vector3 toNeighbor = transform.position - groupNeighbor.transform.position;
                 // Normalizing and dividing by distance gives a push of 1/distance, so a neighbour
                 // at 0.5 pushes twice as hard as one at 1. A neighbour at exactly our position
-                // gives zero from the normalize.
-                toOthers += (toNeighbor.normalized / toNeighbor.magnitude);
+                // has no direction and gives no push.
+                if (toNeighbor != Vector3.zero)
+                {
+                    toOthers += (toNeighbor.normalized / toNeighbor.magnitude);
+                }
             }
         }
 
@@ -1364,6 +1376,10 @@ public class SteeringBehaviors : MonoBehaviour
 
     private void FollowPath_SetClosestWaypoint()
     {
+        if (followPathSettings.Path == null)
+        {
+            return;
+        }
         int bestWaypoint = 0;
         float shortestDist = float.MaxValue;
         // ClosestWaypointViewArc is in degrees. Waypoints outside that forward cone are ignored,

@@ -70,6 +70,8 @@ public class SteeringTests : AgentScene
         var walker = Agent("Walker", V(100, 0, -10), s =>
             { s.MaxSpeed = 10f; s.FollowPathActive = true; s.followPathSettings.PathRootName = "Route"; s.followPathSettings.Weight = 1f; });
         var lost = Agent("Lost", V(0, 50, 0), s => { s.SeekActive = true; s.seekSettings.TargetName = "Nobody"; });
+        Make("Bare");
+        var astray = Agent("Astray", V(0, -50, 0), s => { s.FollowPathActive = true; s.followPathSettings.PathRootName = "Bare"; });
         var finished = new List<Vector3>();
         walker.GetComponent<Eventer>().Connect<PathFinishedEventArg>("PathFinishedEvent", a => finished.Add(a.FinalWaypointPos));
 
@@ -86,6 +88,8 @@ public class SteeringTests : AgentScene
         Assert.True(roam < 10f && Vector3.Distance(walker.transform.position, end) < 1f && walker.rigidbody.velocity.magnitude < 0.5f);
         Assert.True(Logged(LogType.Log, "SeekSettings: Cannot find Nobody"));
         Assert.Equal(V(0, 50, 0), lost.transform.position);
+        Assert.True(Logged(LogType.Log, "FollowPathSettings: Cannot find iTweenPath component"));
+        Assert.Equal(V(0, -50, 0), astray.transform.position);
         NoErrors();
     }
 
@@ -104,6 +108,10 @@ public class SteeringTests : AgentScene
         Near(V(5, 0, 10).normalized * 10f, agent.Pursuit(other.gameObject));
         other.transform.forward = Vector3.back;
         Near(V(0, 0, 10), agent.Pursuit(other.gameObject));
+        // With leader and follower at rest, offset pursuit arrives at the offset point itself.
+        var leader = Agent("Leader", V(0, 0, 20));
+        Near(agent.Arrive(V(5, 0, 20), ArriveSettings.DecelerationSpeed.Normal),
+            agent.OffsetPursue(leader.gameObject, V(5, 0, 0), ArriveSettings.DecelerationSpeed.Normal));
         agent.fleeSettings.PanicRange = -1f;
         Near(V(0, 0, -10), agent.Flee(V(0, 0, 500)));
         // Arrive: 3 / (2 * 0.3) = 5; braking at half BreakDistance, speed 10: 0.5 * 9.
@@ -183,6 +191,17 @@ public class SteeringTests : AgentScene
             starts.Add(starter.followPathSettings.CurrentWaypointIndex);
         }
         Assert.Equal(new[] { 0, 1, 2 }, starts.Distinct().OrderBy(i => i));
+        // Variation moves each new waypoint once, so the end of a standard path holds still.
+        var varied = Agent("Varied", Vector3.zero);
+        varied.FollowPathActivate("StandardPath", 1f, false, true, 5f, 1f);
+        var waypoints = new List<Vector3>();
+        for (int i = 0; i < 6; i++)
+        {
+            varied.transform.position = varied.followPathSettings.CurrentWaypoint;
+            varied.FollowPath();
+            waypoints.Add(varied.followPathSettings.CurrentWaypoint);
+        }
+        Assert.Single(waypoints.Skip(2).Distinct());
     }
 
     [Fact]
@@ -216,6 +235,9 @@ public class SteeringTests : AgentScene
         self.FindNeighbors();
         Assert.Equal(new[] { self.gameObject, mate.gameObject }, self.groupBehaviorSettings.Group);
         Near(V(-0.5f, 0, 0), self.Separation());
+        mate.transform.position = V(100, 0, 0);
+        Assert.Equal(Vector3.zero, self.Separation());
+        mate.transform.position = V(102, 0, 0);
         // Averages over the one neighbour, not the group that holds self too.
         Near(V(1, 0, -1), self.Alignment());
         Near(V(35, 0, 0), self.Cohesion());
