@@ -31,8 +31,8 @@ public class AllySoldier_HuntState : State
         // if target is null go back to patrol
         if (stateMachine.CurrentTarget == null)
         {
-            // Execute continues after this call, so the timer code below still runs this frame.
             stateMachine.ChangeState(stateMachine.patrolState);
+            return;
         }
 
         // timers

@@ -38,7 +38,7 @@ public class EnemyHunter_DiveState : State
 			Vector3 seekingPos = target.transform.position;
 			
 			// add the offset
-			seekingPos += stateMachine.transform.InverseTransformVector(localXYOffsetVec);
+			seekingPos += stateMachine.transform.TransformVector(localXYOffsetVec);
 			
             // seek to our random modified position
 			stateMachine.Steering.SeekToPositionUpdate(seekingPos);

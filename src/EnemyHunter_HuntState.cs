@@ -43,7 +43,7 @@ public class EnemyHunter_HuntState : State
 			Vector3 seekingPos = target.transform.position + target.transform.forward * SeekForwardOffsetDistance;
 			
 			// add the offset
-			seekingPos += stateMachine.transform.InverseTransformVector(localXYOffsetVec);
+			seekingPos += stateMachine.transform.TransformVector(localXYOffsetVec);
 			
             // seek to our random modified position
 			stateMachine.Steering.SeekToPositionUpdate(seekingPos);

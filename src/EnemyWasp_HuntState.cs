@@ -21,8 +21,7 @@ public class EnemyWasp_HuntState : State
 	/// </summary>
 	private float m_huntTimer;
     /// <summary>
-    /// m_dodgeTimer is not reset on entry, so a dodge that was cut short carries over into the next
-    /// hunt.
+    /// A dodge that was cut short ends with the hunt, in OnExit.
     /// </summary>
     private float m_dodgeTimer;
 	
@@ -90,8 +89,10 @@ public class EnemyWasp_HuntState : State
 	
 	public override void OnExit()
 	{
-		// If exit comes during a dodge, evade stays on.
+		// An exit during a dodge ends the dodge too.
 		stateMachine.Steering.PursuitPause();
+		stateMachine.Steering.EvadePause();
+		m_dodgeTimer = 0.0f;
 		
 		// revert evade weight
 		stateMachine.Steering.evadeSettings.Weight = m_defaultEvadeWeight;

@@ -132,7 +132,7 @@ public class PilotTests : AgentScene
         var ally = Pilot<AllySoldier_StateMachine>("Ally", V(0, 0, 10), false, m =>
         {
             m.patrolState.MinPatrolTime = 0.5f; m.huntState.HuntDurationMin = 0.5f; m.huntState.HuntDurationMax = 1f;
-            m.patrolState.PatrolSpeed = 20f; m.huntState.HuntSpeed = 60f;
+            m.patrolState.PatrolSpeed = 20f; m.huntState.HuntSpeed = 60f; m.huntState.CheckForNewTargetInterval = 0f;
         });
         Engine.Step();
         for (int i = 0; i < 2; i++)
@@ -145,10 +145,12 @@ public class PilotTests : AgentScene
             Assert.False(ally.ShootTarget.IsActive);
         }
         Until(() => ally.Steering.SeekActive);
+        Engine.Run(0.6f);
         Object.Destroy(drone);
-        Object.Destroy(farther);
         Engine.Run(0.1f);
+        // A lost target ends the hunt at once; the patrol looks for the next in its own time.
         Assert.False(ally.Steering.SeekActive || ally.ShootTarget.IsActive);
+        Object.Destroy(farther);
         Engine.Run(1f);
         Assert.False(ally.Steering.SeekActive);
     }
