@@ -62,6 +62,8 @@ public class AimAssist : MonoBehaviour
 			
 			// Find the target indicator position
 			Vector3 ScreenTargetPos = ShipInput.Instance.m_Camera.WorldToScreenPoint(m_CurrentTarget.transform.position);
+			// Depth is dropped, as for the prediction mark, to keep the marks on the UI plane.
+			ScreenTargetPos.z = 0;
 			// Indicators use positions relative to the screen center, which is subtracted from the
 			// screen point.
 			m_TargetLockIndicator.transform.localPosition = ScreenTargetPos - ShipInput.Instance.ScreenCenter;

@@ -46,9 +46,12 @@ public class Feedback_Damage : MonoBehaviour {
 	
     private void CreateDebrisFeedback()
     {
-        // Uses the current index before CreateFireFeedback increments it, so FirePositions must
-        // hold more entries than there are triggered chunks.
-        Instantiate(DebrisFeedback, FirePositions[FireFeedbackIndex].trans.position, transform.rotation);
+        // Uses the current index before CreateFireFeedback increments it; past the last position
+        // no debris is spawned, as no fire is.
+        if (FireFeedbackIndex < FirePositions.Count)
+        {
+            Instantiate(DebrisFeedback, FirePositions[FireFeedbackIndex].trans.position, transform.rotation);
+        }
     }
 
     private void CreateFireFeedback()

@@ -301,8 +301,8 @@ public class LaserPewPew : MonoBehaviour {
 		float secondcount = 0f;
 		while(secondcount < ActiveFireTimer)
 		{
-			// Past 29 seconds the effects switch off and the frame yields, but the loop keeps
-			// running until ActiveFireTimer.
+			// Past 29 seconds the effects stay off and the beam does nothing more, while the loop
+			// keeps running until ActiveFireTimer.
 			if(secondcount > 29f)
 			{
 				Sounds.Stop("CentipedeLaserBase", centipede);
@@ -314,7 +314,9 @@ public class LaserPewPew : MonoBehaviour {
 				mySystemBurn.gameObject.SetActive(false);
 				
 				myLine.enabled = false;
+				secondcount += Time.deltaTime;
 				yield return null;
+				continue;
 			}
 			
 			myLine.renderer.material.mainTextureOffset = new Vector2(0, Time.time);
@@ -458,6 +460,7 @@ public class LaserPewPew : MonoBehaviour {
 		//reset
 		playedfiredSound = false;
 		towerdestroyed = false;
+		healingtowercountdown = TowerDestructiontimer;
 		
 		mytargets.Clear();
 		

@@ -108,8 +108,8 @@ internal static class UnityTool
 
         float time = 0;
 
-        // The smallest positive root is used. If neither root is positive, time stays 0 and the
-        // target's current position is returned.
+        // The smallest positive root is used. If neither root is positive, or there is none (the
+        // target outruns the bullet), time stays 0 and the target's current position is returned.
         if (t1 < 0 && t2 < 0)
         {
             Debug.Log("both times are less than zero.");
@@ -122,7 +122,7 @@ internal static class UnityTool
                 time = t2;
             }
         }
-        else
+        else if (t2 > 0)
         {
             time = t2;
         }

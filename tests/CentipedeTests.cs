@@ -86,7 +86,7 @@ public class CentipedeTests : SceneTest
         var mount = Make("LaserMount", Make("Segment_Head", Make("Segment_Neck01", anim.transform).transform).transform, typeof(Eventer), typeof(LineRenderer));
         var laser = mount.AddComponent<LaserPewPew>();
         laser.CoolDownTimer = 0.5f; laser.ChargeUpTimer = 1f; laser.ActiveFireTimer = 3f; laser.destructionRadius = 25f;
-        laser.LerpSpeed = 0.1f; laser.LerpAcceptDist = 2f; laser.TowerDestructiontimer = 10f; laser.Damage = 7;
+        laser.LerpSpeed = 0.1f; laser.LerpAcceptDist = 2f; laser.TowerDestructiontimer = 100f; laser.Damage = 7;
         foreach (string b in new[] { "Head_Eye_Eyeball2", "Core_Neck1_L2", "Ball_Neck2_L2", "Ball_Body_L11", "Ball_Body_L12", "Ball_Body_L13", "Ball_Body_R11", "Core_Hind_R2" })
             Make(b, anim.transform, typeof(MeshRenderer));
         Make("CentiFlare", mount.transform, typeof(LensFlare));
@@ -112,6 +112,10 @@ public class CentipedeTests : SceneTest
         Assert.True(GameObject.Find("Ball_Body_L11").renderer.material.GetColor("_SpecColor").g > 1f);
         Assert.All(pieces[2], p => Assert.True(p));
 
+        // The healing tower falls the same time after the beam starts on every firing.
+        LineRenderer line = mount.GetComponent<LineRenderer>();
+        int TowerFrames(GameObject tower) { RunUntil(() => line.enabled); int f = 0; while (tower && f < 600) { Engine.Step(); f++; } return f; }
+        int firstTower = TowerFrames(pieces[2][0]);
         RunUntil(() => anim.state == "Move");
         Assert.All(pieces[2], p => Assert.False(p));
         for (int i = 0; i < 6; i++) if (i != 2) Assert.All(pieces[i], p => Assert.True(p));
@@ -127,6 +131,8 @@ public class CentipedeTests : SceneTest
         Assert.True(steer.FollowPathActive);
         Assert.True(laser.movingTowardFiringPos);
         Assert.True(GameObject.Find("Ball_Body_L11").renderer.material.GetColor("_SpecColor").g < 0.01f);
+        mount.GetComponent<Eventer>().Dispatch("ReadyToFire", new ReadyToFireEventArg { Amnt = 3 });
+        Assert.InRange(TowerFrames(pieces[3][0]), firstTower - 2, firstTower + 2);
         NoErrors();
     }
 

@@ -178,7 +178,11 @@ public class PilotTests : AgentScene
         gun("Lead", V(100, 0, 0), "Runner", g => g.LeadTarget = true);
         gun("Blocked", V(-60, 0, 0), "Still", g => g.ShootAtBuildings = false);
         gun("Sentry", V(-30, 0, -30), "Runner", g => g.FireArc = 30f);
+        // Crossing faster than the bullet flies, it can't be led and is fired at where it is.
+        Ball("Crosser", V(-50, 200, 60)).GetComponent<Rigidbody>().velocity = V(100, 0, 0);
+        gun("Chaser", V(0, 200, 0), "Crosser", g => g.LeadTarget = true);
         Engine.Run(1.05f);
+        Assert.Equal(50f, Shot("Chaser").velocity.magnitude, 3);
         Assert.Equal(V(0, 0, 50), Shot("Plain").velocity);
         Assert.Empty(Clones("FarShot"));
         Near(V(60, 0, 50).normalized * 50f, Shot("Blocked").velocity);
