@@ -110,11 +110,17 @@ public class MissionController : MonoBehaviour
     /// </summary>
     private void StartObjectives()
     {
-        // This only starts from a fresh state. Objectives[0].Name must have registered, or the
-        // indexer throws.
+        // This only starts from a fresh state. Objectives[0].Name must have registered, as in
+        // StartNextObjective.
         if (s_Objectives.Count > 0 && m_CurrentObjective == null && m_MissionIndex == 0)
         {
-            m_CurrentObjective = s_Objectives[Objectives[m_MissionIndex].Name];
+            s_Objectives.TryGetValue(Objectives[m_MissionIndex].Name, out m_CurrentObjective);
+
+            if (m_CurrentObjective == null)
+            {
+                Debug.Log("Could not find objective with that name.");
+                return;
+            }
 
             m_CurrentObjective.StartObjective();
         }
