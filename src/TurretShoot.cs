@@ -54,9 +54,9 @@ public class TurretShoot : MonoBehaviour
             if (fireTimer > 0)
             {
                 fireTimer -= Time.deltaTime;
-                // A shot is attempted only on the frame the timer crosses zero; every check resets
+                // A shot is attempted only on the frame the timer reaches zero; every check resets
                 // the timer.
-                if (fireTimer < 0)
+                if (fireTimer <= 0)
                 {
                     CheckLoSAndFire();
                 }
