@@ -56,8 +56,8 @@ public class CircleRenderer : MonoBehaviour {
         {
             Vector3 Position;
             Position = new Vector3();
-            Position.x = Mathf.Cos(CircumferenceArcDamper * 0.0174532924f) * Radius;
-            Position.y = Mathf.Sin(CircumferenceArcDamper * 0.0174532924f) * Radius;
+            Position.x = Mathf.Cos(CircumferenceArcDamper * Mathf.Deg2Rad) * Radius;
+            Position.y = Mathf.Sin(CircumferenceArcDamper * Mathf.Deg2Rad) * Radius;
 
             // VertexCount must be non-zero, or the angle step becomes infinite.
             CircumferenceArcDamper += TotalCircumferenceArc / VertexCount;

@@ -59,7 +59,7 @@ public class LaserPewPew : MonoBehaviour {
 	bool towerdestroyed;
 	bool cooldownfinished;
 	
-	float Count;
+	float ChargeUpCount;
 	float CoolDownCount;
 	
 	List<Transform> mytargets;
@@ -100,29 +100,29 @@ public class LaserPewPew : MonoBehaviour {
 		
 		Transform root = GameObject.Find("LevelRoot").transform; 
 		
-		Transform levelPart1 = root.FindChild("Level");
+		Transform level = root.FindChild("Level");
 		
 		// The order must match the CentipedePathPart order in DestroySection, because
 		// sectionNumber indexes both lists.
-		BuildingSection1 = levelPart1.FindChild("Buildings_Segment_1");
+		BuildingSection1 = level.FindChild("Buildings_Segment_1");
 		BuildingSections.Add(BuildingSection1);
 		
-		BuildingSection2 = levelPart1.FindChild("Buildings_Segment_2");
+		BuildingSection2 = level.FindChild("Buildings_Segment_2");
 		BuildingSections.Add(BuildingSection2);
 		
-		BuildingSection3 = levelPart1.FindChild("Buildings_Segment_3");
+		BuildingSection3 = level.FindChild("Buildings_Segment_3");
 		BuildingSections.Add(BuildingSection3);
 		
-		BuildingSection4 = levelPart1.FindChild("Buildings_Segment_4");
+		BuildingSection4 = level.FindChild("Buildings_Segment_4");
 		BuildingSections.Add(BuildingSection4);
 		
-		BuildingSection5 = levelPart1.FindChild("Buildings_Segment_5");
+		BuildingSection5 = level.FindChild("Buildings_Segment_5");
 		BuildingSections.Add(BuildingSection5);
 		
-		BuildingSection6 = levelPart1.FindChild("Buildings_Segment_6");
+		BuildingSection6 = level.FindChild("Buildings_Segment_6");
 		BuildingSections.Add(BuildingSection6);
 		
-		// There are exactly eight bulbs; the loops in Update hard-code i < 8 to match.
+		// There are exactly eight bulbs; the loops in Update walk them all.
 		BulbHead = GameObject.Find("Head_Eye_Eyeball2").transform;
 		myBulbs.Add(BulbHead);
 		
@@ -216,20 +216,20 @@ public class LaserPewPew : MonoBehaviour {
 			if(centipede.transform.rotation != Target.rotation)
 			{
 				// Turns the centipede 40% of the way toward the target each frame.
-				centipede.transform.forward = Vector3.Lerp(centipede.transform.forward, (Target.transform.position - centipede.transform.position).normalized, 0.4f);
+				centipede.transform.forward = Vector3.Lerp(centipede.transform.forward, (Target.position - centipede.transform.position).normalized, 0.4f);
 			}
 			
-			if(Count < ChargeUpTimer)
+			if(ChargeUpCount < ChargeUpTimer)
 			{
-				Count += Time.deltaTime;
+				ChargeUpCount += Time.deltaTime;
 				// Charging tints each bulb's specular color toward green by 0.1% per frame, so the
 				// shift is very slow.
-				for(int i =0; i < 8; i++)
+				for(int i =0; i < myBulbs.Count; i++)
 				{
 					mySystemIn.gameObject.SetActive(true);
 					centipede.rigidbody.velocity = Vector3.zero;
 					
-					Color curColor = new Color(0f, Count + 128f/ChargeUpTimer, 0f, 255f);
+					Color curColor = new Color(0f, ChargeUpCount + 128f/ChargeUpTimer, 0f, 255f);
 					Color newColor = Color.Lerp(myBulbs[i].renderer.material.GetColor("_SpecColor"), curColor, 0.001f);
 					
                     myBulbs[i].renderer.material.SetColor("_SpecColor", newColor);
@@ -254,9 +254,9 @@ public class LaserPewPew : MonoBehaviour {
 					playedchargeSound = false;
 				}
 				
-				// Count is reset, so the next frame charges again; only the canfire = false inside
+				// ChargeUpCount is reset, so the next frame charges again; only the canfire = false inside
 				// Fire ends the charging.
-				Count = 0f;
+				ChargeUpCount = 0f;
 
 				mySystemIn.gameObject.SetActive(false);
 				mySystemOut.gameObject.SetActive(true);
@@ -270,7 +270,7 @@ public class LaserPewPew : MonoBehaviour {
 		
 		if(cooldownfinished)
 		{
-			for(int i =0; i < 8; i++)
+			for(int i =0; i < myBulbs.Count; i++)
 			{
 				Color curColor = new Color(0f, 0f, 0f, 255f);
 				Color newColor = Color.Lerp(myBulbs[i].renderer.material.GetColor("_SpecColor"), curColor, 0.1f);
@@ -323,9 +323,7 @@ public class LaserPewPew : MonoBehaviour {
 			
 			secondcount += Time.deltaTime;
 			
-			Ray myRay = new Ray(transform.position, transform.forward);
-			
-			myLine.SetPosition(0, myRay.origin);
+			myLine.SetPosition(0, transform.position);
 			myLine.SetPosition(1, target);
 			
 			// The targetid <= 2 check stops the index at 3, the last of the four targets.
@@ -340,8 +338,6 @@ public class LaserPewPew : MonoBehaviour {
 			mySystemBurn.gameObject.SetActive(true);
 			
 			mySystemBurn.transform.position = target;
-			
-			Ray myDebugRay = new Ray(transform.position, target);
 			
 			RaycastHit myhitInfo = new RaycastHit();
 			
@@ -367,19 +363,19 @@ public class LaserPewPew : MonoBehaviour {
 				}
 				else if(myhitInfo.transform.tag == "Player")
 				{
-					Eventer buildingEventer = myhitInfo.transform.GetComponent<Eventer>();
+					Eventer playerEventer = myhitInfo.transform.GetComponent<Eventer>();
 
-					DamageEventArg buildingDeath = new DamageEventArg();
+					DamageEventArg playerDamage = new DamageEventArg();
 
-					if(buildingEventer)
+					if(playerEventer)
 					{
-						buildingDeath.damageValue = Damage;
-						buildingDeath.damageSourceTag = centipede.tag;
-						buildingDeath.damageSourceName = centipede.transform.name;
-						buildingDeath.damageLocation = centipede.transform.position;
-						buildingDeath.damageSourceObj = centipede.gameObject;
+						playerDamage.damageValue = Damage;
+						playerDamage.damageSourceTag = centipede.tag;
+						playerDamage.damageSourceName = centipede.transform.name;
+						playerDamage.damageLocation = centipede.transform.position;
+						playerDamage.damageSourceObj = centipede;
 						
-						buildingEventer.Dispatch("DamageEvent", buildingDeath);
+						playerEventer.Dispatch("DamageEvent", playerDamage);
 					}
 				}
 			}

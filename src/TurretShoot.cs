@@ -40,7 +40,7 @@ public class TurretShoot : MonoBehaviour
         }
         fireTimer = fireRate;
         // fireArc is a half-angle: 60 means a cone 120 degrees wide.
-        cosFireArc =Mathf.Cos(fireArc * 0.0174532924f);
+        cosFireArc =Mathf.Cos(fireArc * Mathf.Deg2Rad);
     }
 
     // Update is called once per frame

@@ -24,9 +24,7 @@ internal static class UnityTool
 
     public static int LayerMaskSelect(string LayerName)
     {
-        string[] layerNames = {LayerName};
-
-        return (LayerMask.GetMask(layerNames));
+        return LayerMask.GetMask(LayerName);
     }
 
     /// <summary>
@@ -51,11 +49,8 @@ internal static class UnityTool
     /// </summary>
     public static Vector3 GetScreenCoord(GameObject gameObj)
     {
-        Vector3 returnVector = Vector3.zero;
-        returnVector = ShipInput.Instance.m_Camera.WorldToScreenPoint(gameObj.transform.position) -
-                       ShipInput.Instance.ScreenCenter;
-
-        return returnVector;
+        return ShipInput.Instance.m_Camera.WorldToScreenPoint(gameObj.transform.position) -
+               ShipInput.Instance.ScreenCenter;
     }
 
     /// <summary>
@@ -140,9 +135,8 @@ internal static class UnityTool
     public static bool IsInFrontOfPoint(Vector3 FirstPoint, Vector3 FirstPointForward,Vector3 SecondPoint)
     {
         Vector3 localPosToTarget = SecondPoint - FirstPoint;
-        // Fixed 30 degree half-angle, so this cone is 60 degrees wide; 0.0174532924 converts
-        // degrees to radians.
-        float cosViewConeAngle = Mathf.Cos(30 * 0.0174532924f);
+        // Fixed 30 degree half-angle, so this cone is 60 degrees wide.
+        float cosViewConeAngle = Mathf.Cos(30 * Mathf.Deg2Rad);
         localPosToTarget.Normalize();
         float dotTargetForward = Vector3.Dot(FirstPointForward, localPosToTarget);
 
@@ -160,7 +154,7 @@ internal static class UnityTool
         Vector3 localPosToTarget = SecondPoint - FirstPoint;
         // ViewConeAngle is the full cone width and is halved here, unlike the
         // PointInFrontOfTransform overload, which takes its angle as a half-angle.
-        float cosViewConeAngle = Mathf.Cos(ViewConeAngle * 0.0174532924f/2);
+        float cosViewConeAngle = Mathf.Cos(ViewConeAngle * Mathf.Deg2Rad / 2);
         localPosToTarget.Normalize();
         float dotTargetForward = Vector3.Dot(FirstPointForward, localPosToTarget);
 
@@ -177,7 +171,7 @@ internal static class UnityTool
     {
         Vector3 localPosToTarget = point - transform.position;
         // Fixed 45 degree half-angle, so this cone is 90 degrees wide.
-        float cosViewConeAngle = Mathf.Cos(45 * 0.0174532924f);
+        float cosViewConeAngle = Mathf.Cos(45 * Mathf.Deg2Rad);
         localPosToTarget.Normalize();
         float dotTargetForward = Vector3.Dot(transform.forward, localPosToTarget);
 
@@ -196,7 +190,7 @@ internal static class UnityTool
         if (transform != null)
         {
             Vector3 localPosToTarget = point - transform.position;
-            float cosViewConeAngle = Mathf.Cos(ViewConeAngle * 0.0174532924f);
+            float cosViewConeAngle = Mathf.Cos(ViewConeAngle * Mathf.Deg2Rad);
             localPosToTarget.Normalize();
             float dotTargetForward = Vector3.Dot(transform.forward, localPosToTarget);
 
@@ -238,8 +232,8 @@ internal static class UnityTool
         GameObject returnObject = null;
         float viewDistSqr = viewDistance * viewDistance;
         // The nearest find so far; each closer one in view replaces it.
-        float resetViewDistSqr = viewDistSqr * 2;
-        float viewCosAngle = Mathf.Cos(viewHalfArc * 0.0174532924f);
+        float nearestDistSqr = viewDistSqr * 2;
+        float viewCosAngle = Mathf.Cos(viewHalfArc * Mathf.Deg2Rad);
 
         GameObject[] EnemyList = GameObject.FindGameObjectsWithTag(targetTag);
 
@@ -254,10 +248,10 @@ internal static class UnityTool
                 var dotVecToHeading = Vector3.Dot(dirVec.normalized, self.forward);
                 if (dotVecToHeading > viewCosAngle)
                 {
-                    if (dirVecSqrMag < resetViewDistSqr)
+                    if (dirVecSqrMag < nearestDistSqr)
                     {
                         returnObject = enemy;
-                        resetViewDistSqr = dirVecSqrMag;
+                        nearestDistSqr = dirVecSqrMag;
                     }
                 }
             }
@@ -270,9 +264,7 @@ internal static class UnityTool
     /// </summary>
     public static GameObject InstantiateFromPrefab(string Name) 
     {
-        GameObject retObj;
-        retObj = (GameObject)Object.Instantiate(Resources.Load(Name));
-        return(retObj);
+        return (GameObject)Object.Instantiate(Resources.Load(Name));
     }
 
     /// <summary>
