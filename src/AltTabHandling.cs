@@ -3,7 +3,7 @@ using UnityEngine;
 [RequireComponent(typeof(PauseManager))]
 public class AltTabHandling : MonoBehaviour 
 {
-	private bool previousSounds;
+	private bool wasMuted;
 	
 	/// <summary>
 	/// Runs on both focus loss and regain; a missing ScreenFader is recreated from its prefab
@@ -19,12 +19,12 @@ public class AltTabHandling : MonoBehaviour
 		if (focusStatus)
 		{
 			// Restores the mute state saved on focus loss, so a player who had muted stays muted.
-			Sounds.SetMute(previousSounds);
+			Sounds.SetMute(wasMuted);
 		}
 		else
 		{
 			// Saved before forcing mute, otherwise regaining focus would always unmute.
-			previousSounds = Sounds.IsMuted();
+			wasMuted = Sounds.IsMuted();
 			
 			PauseManager pauseMan = GetComponent<PauseManager>();
 			if (pauseMan)

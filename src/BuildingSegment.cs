@@ -12,7 +12,7 @@ public class BuildingSegment : MonoBehaviour {
 	/// </summary>
 	static Dictionary<Segment, BuildingSegment> s_BaseSegments = new Dictionary<Segment, BuildingSegment>();
 	List<GameObject> m_Buildings = new List<GameObject>();
-	int m_MinimumLosses = 20;
+	int m_MinimumRemaining = 20;
 	public float LossPercentage = 0.5f;
     int m_OriginalBuildingCount = 20;
 	bool m_Counted;
@@ -43,14 +43,14 @@ public class BuildingSegment : MonoBehaviour {
 		// counted.
 		if (!m_Counted)
 			return 1f;
-		return (float)(m_Buildings.Count - m_MinimumLosses) / (float)(m_OriginalBuildingCount - m_MinimumLosses);
+		return (float)(m_Buildings.Count - m_MinimumRemaining) / (float)(m_OriginalBuildingCount - m_MinimumRemaining);
 	}
 	
     void InitializeLifeValues()
     {
 		// The buildings that must remain: count minus the truncated loss share, e.g. 41 at 0.5 →
 		// 41 - 20 = 21.
-		m_MinimumLosses = m_Buildings.Count - (int)(m_Buildings.Count * LossPercentage);
+		m_MinimumRemaining = m_Buildings.Count - (int)(m_Buildings.Count * LossPercentage);
         // With no buildings both values become 0 and GetHealth divides zero by zero.
         m_OriginalBuildingCount = m_Buildings.Count;
 		m_Counted = true;

@@ -15,7 +15,7 @@ public class CheatCodes : MonoBehaviour
         waitToSkip += .016f;
         if (Input.GetKeyDown(KeyCode.I))
         {
-            GameObject player = GameObject.Find("PlayerRoot") as GameObject;
+            GameObject player = GameObject.Find("PlayerRoot");
             if (player != null)
             {
                 player.GetComponent<Health>().ToggleVincibility();
@@ -25,7 +25,7 @@ public class CheatCodes : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.U))
         {
-            GameObject player = GameObject.Find("PlayerRoot") as GameObject;
+            GameObject player = GameObject.Find("PlayerRoot");
             if (player != null)
             {
                 // U drives invincibility and uber bullets together from the current invincible
@@ -73,17 +73,17 @@ public class CheatCodes : MonoBehaviour
         // About four seconds of fixed counting must pass between mission skips.
         if (Input.GetKeyDown(KeyCode.M) && waitToSkip > 4)
         {
-            GameObject tracker = GameObject.Find("Tracker") as GameObject;
-            SkipMissionEvent expireEvent = new SkipMissionEvent();
-            tracker.GetComponent<Eventer>().Dispatch("SkipMissionEvent", expireEvent);
+            GameObject tracker = GameObject.Find("Tracker");
+            SkipMissionEvent skipEvent = new SkipMissionEvent();
+            tracker.GetComponent<Eventer>().Dispatch("SkipMissionEvent", skipEvent);
             waitToSkip = 0.0f;
         }
 
         if (Input.GetKeyDown(KeyCode.End) && waitToSkip > 4)
         {
-            GameObject tracker = GameObject.Find("Tracker") as GameObject;
-            SkipMissionEvent expireEvent = new SkipMissionEvent();
-            tracker.GetComponent<Eventer>().Dispatch("SkipToCentipede", expireEvent);
+            GameObject tracker = GameObject.Find("Tracker");
+            SkipMissionEvent skipEvent = new SkipMissionEvent();
+            tracker.GetComponent<Eventer>().Dispatch("SkipToCentipede", skipEvent);
             waitToSkip = 0.0f;
         }
         if (Input.GetKeyDown(KeyCode.K))

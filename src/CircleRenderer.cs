@@ -50,17 +50,17 @@ public class CircleRenderer : MonoBehaviour {
 
         m_rotation = Quaternion.Euler(Rotation);
 
-        float CircumferenceArcDamper = 0;
+        float CircumferenceArc = 0;
 
         for (int i = 0; i <= VertexCount; i++)
         {
             Vector3 Position;
             Position = new Vector3();
-            Position.x = Mathf.Cos(CircumferenceArcDamper * Mathf.Deg2Rad) * Radius;
-            Position.y = Mathf.Sin(CircumferenceArcDamper * Mathf.Deg2Rad) * Radius;
+            Position.x = Mathf.Cos(CircumferenceArc * Mathf.Deg2Rad) * Radius;
+            Position.y = Mathf.Sin(CircumferenceArc * Mathf.Deg2Rad) * Radius;
 
             // VertexCount must be non-zero, or the angle step becomes infinite.
-            CircumferenceArcDamper += TotalCircumferenceArc / VertexCount;
+            CircumferenceArc += TotalCircumferenceArc / VertexCount;
 
             Position = (m_rotation * Position);
 

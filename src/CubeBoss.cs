@@ -52,11 +52,11 @@ public class CubeBoss : MonoBehaviour {
         // GetComponentInChildren.
         for (int i = 0; i < transform.childCount; ++i)
         {
-            Transform go = transform.GetChild(i);
+            Transform group = transform.GetChild(i);
 
-            for (int j = 0; j < go.childCount; ++j)
+            for (int j = 0; j < group.childCount; ++j)
             {
-                Transform turret = go.GetChild(j);
+                Transform turret = group.GetChild(j);
                 TurretShoot ts = turret.GetComponentInChildren<TurretShoot>();
 
                 if (ts != null)

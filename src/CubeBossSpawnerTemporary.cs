@@ -40,10 +40,10 @@ public class CubeBossSpawnerTemporary : MonoBehaviour
 	void Update ()
 	{
         // Music follows MusicPlayer each frame, which must be assigned or this throws.
-        FMOD.Studio.ATTRIBUTES_3D PositionCheck = new FMOD.Studio.ATTRIBUTES_3D();
-        PositionCheck.position = FMOD.Studio.UnityUtil.toFMODVector(MusicPlayer.transform.position);
-        PositionCheck.up = FMOD.Studio.UnityUtil.toFMODVector(MusicPlayer.transform.up);
-        m_Music.set3DAttributes(PositionCheck);
+        FMOD.Studio.ATTRIBUTES_3D musicAttributes = new FMOD.Studio.ATTRIBUTES_3D();
+        musicAttributes.position = FMOD.Studio.UnityUtil.toFMODVector(MusicPlayer.transform.position);
+        musicAttributes.up = FMOD.Studio.UnityUtil.toFMODVector(MusicPlayer.transform.up);
+        m_Music.set3DAttributes(musicAttributes);
 
 		//if boss is gone
 		if(bossCheck == null)

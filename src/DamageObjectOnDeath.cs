@@ -44,9 +44,9 @@ public class DamageObjectOnDeath : MonoBehaviour
             GameObject player = GameObject.Find("PlayerRoot");
             if (player != null)
             {
-                AimAssist tmp = player.GetComponent<AimAssist>();
-                if (tmp != null && tmp.CurrentTarget == aimAssist.transform.parent.gameObject)
-                    tmp.CurrentTarget = null;
+                AimAssist playerAimAssist = player.GetComponent<AimAssist>();
+                if (playerAimAssist != null && playerAimAssist.CurrentTarget == aimAssist.transform.parent.gameObject)
+                    playerAimAssist.CurrentTarget = null;
             }
 
             Destroy(aimAssist.gameObject);

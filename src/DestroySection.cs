@@ -124,7 +124,7 @@ public class DestroySection : MonoBehaviour {
 	/// </summary>
 	void OnCoolDown(CoolDownEventArg eventArg)
 	{
-		Vector3 tmppath = new Vector3();
+		Vector3 nearestStart = new Vector3();
 		float leastDist = float.MaxValue;
 		
 		for(int i =0; i < Sections.Count; i++)
@@ -135,8 +135,8 @@ public class DestroySection : MonoBehaviour {
 			
 			// find out if the path start is in front.
 
-			Vector3 FirstNode = (mynodes[0]-Head.transform.position).normalized; // this is a normalized representation of the first node position relative to head position
-			float DotProd = Vector3.Dot(FirstNode, Head.transform.forward);
+			Vector3 toFirstNode = (mynodes[0]-Head.transform.position).normalized; // this is a normalized representation of the first node position relative to head position
+			float DotProd = Vector3.Dot(toFirstNode, Head.transform.forward);
 			
 			// A negative dot product means the node is more than 90 degrees from where the head
 			// faces.
@@ -150,7 +150,7 @@ public class DestroySection : MonoBehaviour {
 			
 			if(myDist < leastDist)
 			{
-				tmppath = mynodes[0];
+				nearestStart = mynodes[0];
 				leastDist = myDist;
 				
 				pathname = Sections[i].name;
@@ -160,7 +160,7 @@ public class DestroySection : MonoBehaviour {
 			}
 		}
 		
-		currentPath = tmppath;
+		currentPath = nearestStart;
 		
 		havePath = true;
 		
@@ -192,11 +192,11 @@ public class DestroySection : MonoBehaviour {
 			
 			myBehaviors.FollowPathActive = false;
 			
-			var haveSent = new ReadyToFireEventArg();
-			haveSent.Amnt= sectionNumber;
+			var readyArg = new ReadyToFireEventArg();
+			readyArg.Amnt= sectionNumber;
 			print ("Ready To Fire!");
 			
-			LaserEventer.Dispatch("ReadyToFire", haveSent);
+			LaserEventer.Dispatch("ReadyToFire", readyArg);
 			
 			// The next path end, which is the exit path, takes the else branch.
 			canfire = false;

@@ -62,14 +62,14 @@ public class HudHealth : MonoBehaviour
 		// Adds an Actions component if one is missing.
 		var actions = UnityTool.MakeComponentReferance<Actions>(gameObject);
 		
-		ActionList.IActionGroup a = actions.AddActionSequence();
+		ActionList.IActionGroup flash = actions.AddActionSequence();
 		
 		// Five red-and-back cycles of 0.8 s each make a 4 s flash. A new hit adds another sequence
 		// alongside any still running.
 		for(uint i=0; i<5; i++)
 		{
-			((ActionList.IActionCollection)a).AddActionColor(healthBar,"color",Color.red,0.4f,ActionList.EaseFunctions.Linear);
-			((ActionList.IActionCollection)a).AddActionColor(healthBar,"color",m_OriginalColor,0.4f,ActionList.EaseFunctions.Linear);
+			flash.AddActionColor(healthBar,"color",Color.red,0.4f,ActionList.EaseFunctions.Linear);
+			flash.AddActionColor(healthBar,"color",m_OriginalColor,0.4f,ActionList.EaseFunctions.Linear);
 		}
 
 	}

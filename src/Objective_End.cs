@@ -108,8 +108,7 @@ public class Objective_End : MissionObjective
 
         // A GameObject named "Tracker" with an Eventer must exist to receive the victory event.
         GameObject tracker = GameObject.Find("Tracker");
-        PlayerVictoryEvent a = new PlayerVictoryEvent();
-        tracker.GetComponent<Eventer>().Dispatch("PlayerVictoryEvent", a);
+        tracker.GetComponent<Eventer>().Dispatch("PlayerVictoryEvent", new PlayerVictoryEvent());
 
         Debug.Log("Objective End: Done");
 

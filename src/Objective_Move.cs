@@ -123,8 +123,7 @@ public class Objective_Move : MissionObjective
 		//fade out text, if it faded in
 		if(m_Actions != null)
 		{
-			ActionList.IActionGroup seq0 = m_Actions.AddActionSequence();
-			((ActionList.IActionCollection)seq0).AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
+			m_Actions.AddActionSequence().AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
 		}
 		Debug.Log("Objective Move: Done");
     }

@@ -129,8 +129,7 @@ public class Objective_Tutorial : MissionObjective
 			// The fade-out is queued once, on the step that reaches the completion value.
 			if(ObjectiveStatus == ObjectiveCompletionValue)
 			{
-				ActionList.IActionGroup  seq0 = m_Actions.AddActionSequence();
-				((ActionList.IActionCollection)seq0).AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
+				m_Actions.AddActionSequence().AddActionFloat(m_Widget, "alpha", 0, 1.5f, ActionList.EaseFunctions.QuadOut);
 			}
 		}
 		else

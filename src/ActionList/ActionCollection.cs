@@ -162,12 +162,12 @@ namespace ActionList
         {
             // Both interface forms box the struct enumerator, so foreach over the interface still
             // allows no deletion through it.
-            return (IEnumerator<IAction>)this.GetEnumerator();
+            return this.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)this.GetEnumerator();
+            return this.GetEnumerator();
         }
 
         /// <summary>

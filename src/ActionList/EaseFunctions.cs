@@ -47,7 +47,7 @@ namespace ActionList
         /// <returns></returns>
         public static float SineInOut(float t)
         {
-            double ret = (double)t;
+            double ret = t;
             // Maps 0..1 onto -pi/2..pi/2, the rising half of the sine curve.
             ret = (ret - 0.5) * Math.PI;
             ret = Math.Sin(ret);
