@@ -59,8 +59,7 @@ public class DrawOnHud : MonoBehaviour
 			m_InView = true;
 
 			//get the position on the screen
-			Vector3 ndcPos = UnityTool.GetScreenCoord(vPosition);
-			transform.localPosition = ndcPos;
+			transform.localPosition = UnityTool.GetScreenCoord(vPosition);
 		}
 		else
 		{

@@ -80,8 +80,7 @@ public class DrawOnMiniMap : MonoBehaviour
 			
 			// With the defaults the factor is 0.0009 × 175 = 0.1575, so world x 1000 lands 157.5
 			// units from the anchor.
-			Vector3 pos = (projectedObjectivePosition);
-			m_HudIndicator.SetIndicatorScreenPosition(pos);
+			m_HudIndicator.SetIndicatorScreenPosition(projectedObjectivePosition);
 
 			//if we are supposed to use the game objects rotation
 			if(UseTransformRotation)

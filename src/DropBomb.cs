@@ -34,8 +34,8 @@ public class DropBomb : MonoBehaviour
 
     void Drop()
     {
-        Rigidbody cloneBullet;
-        cloneBullet = (Rigidbody)Instantiate(bomb);
-        cloneBullet.transform.position = transform.position;
+        Rigidbody cloneBomb;
+        cloneBomb = (Rigidbody)Instantiate(bomb);
+        cloneBomb.transform.position = transform.position;
     }
 }

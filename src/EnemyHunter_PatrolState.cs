@@ -91,11 +91,11 @@ public class EnemyHunter_PatrolState : State
                 GameObject target = stateMachine.ShootTarget.Target;
                 // The craft's position in the target's frame: positive z means the craft is in
                 // front of the target.
-                Vector3 toTarget = target.transform.InverseTransformPoint(stateMachine.transform.position);
+                Vector3 fromTarget = target.transform.InverseTransformPoint(stateMachine.transform.position);
                 Vector3 targetLocalPos = stateMachine.transform.InverseTransformPoint(target.transform.position);
                 // Dives only when the target is ahead of this craft, this craft is within
                 // DiveHalfArc of the target's forward, and closer than ViewDistance.
-                if (targetLocalPos.z > 0 && Vector3.Dot(Vector3.forward, toTarget.normalized) > cosDiveArc && Vector3.Distance(Vector3.zero, toTarget) < ViewDistance)
+                if (targetLocalPos.z > 0 && Vector3.Dot(Vector3.forward, fromTarget.normalized) > cosDiveArc && Vector3.Distance(Vector3.zero, fromTarget) < ViewDistance)
                 {
                     // make sure we will not run into an obstacle
                     Vector3 targetDirection = target.transform.position - stateMachine.transform.position;

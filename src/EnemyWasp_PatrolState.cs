@@ -50,7 +50,7 @@ public class EnemyWasp_PatrolState : State
 		stateMachine.Steering.MaxSpeed = PatrolSpeed;
 		
 		// Setup search timer
-		LookForTargetTimer = (float)UnityEngine.Random.Range(0.0f, LookForTargetInterval * 2.0f);
+		LookForTargetTimer = UnityEngine.Random.Range(0.0f, LookForTargetInterval * 2.0f);
 			
 		// Setup vision arc
 		cosViewArc = Mathf.Cos(ViewArcFromForward * Mathf.Deg2Rad);

@@ -108,7 +108,7 @@ public class Eventer : MonoBehaviour
             // A null arg fails this test and is logged below as null.
             if (arg is T)
             {
-                T arg_dbg = (T)arg;
+                T typedArg = (T)arg;
 
                 // Handlers without a target are dropped.
                 if (m_internalHandler.Target != null)
@@ -125,7 +125,7 @@ public class Eventer : MonoBehaviour
                         }
                     }
 
-                    m_internalHandler(arg_dbg);
+                    m_internalHandler(typedArg);
 
                     return true;
                 }
@@ -192,10 +192,10 @@ public class Eventer : MonoBehaviour
         Dispatch(name, arg);
         // The search starts at the parent so this object is not dispatched twice.
         // GetComponentInParent includes the parent itself.
-        var parenter = transform.parent != null ? transform.parent.GetComponentInParent<Eventer>() : null;
-        if (parenter)
+        var parentEventer = transform.parent != null ? transform.parent.GetComponentInParent<Eventer>() : null;
+        if (parentEventer)
         {
-            parenter.DispatchUp(name, arg);
+            parentEventer.DispatchUp(name, arg);
         }
     }
 

@@ -55,7 +55,7 @@ public class ExperimentalSliding : UnityEngine.MonoBehaviour
 		// Both tweens read start positions before either move begins, so the two objects trade
 		// places.
 		parTable.Add("islocal", m_UseLocalCoordinates);
-		parTable.Add ("position", m_PanelTarget.transform.transform.localPosition);
+		parTable.Add ("position", m_PanelTarget.transform.localPosition);
 		parTable.Add("time", m_Duration);
 		parTable.Add("easetype", m_EaseType);
 		// The parent of this object is moved, not this object itself.

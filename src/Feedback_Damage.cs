@@ -38,8 +38,8 @@ public class Feedback_Damage : MonoBehaviour {
         MaxHealth = HealthComp.MaxHealth;
         // Integer division. For example, with MaxHealth 10 and TotalFeedback 2 the chunk is 5, so
         // the first threshold is 5 and the next is 0.
-        int temp = MaxHealth / TotalFeedback;
-        CurrentHealthChunck = MaxHealth - temp;
+        int chunkSize = MaxHealth / TotalFeedback;
+        CurrentHealthChunck = MaxHealth - chunkSize;
         m_Eventer = this.GetEventer();
         m_Eventer.Connect<DamageEventArg>("DamageEvent", OnDamage);
 	}
@@ -70,7 +70,7 @@ public class Feedback_Damage : MonoBehaviour {
 
     private bool CheckConditions()
     {
-        int temp = MaxHealth / TotalFeedback;
+        int chunkSize = MaxHealth / TotalFeedback;
 
         // Health at 0 or below never passes this check; the zero-health case is handled separately
         // in OnDamage.
@@ -78,7 +78,7 @@ public class Feedback_Damage : MonoBehaviour {
         {
             // Only one chunk is consumed per damage event, so a large hit that skips several
             // thresholds triggers just one effect.
-            CurrentHealthChunck -= temp;
+            CurrentHealthChunck -= chunkSize;
             return true;
         }
         return false;

@@ -198,7 +198,7 @@ public class HUDIndicator : MonoBehaviour
 		{
 			m_IndicatorLocation.enabled = false;
 		}
-		this.transform.localPosition = Vector3.zero + Position;
+		this.transform.localPosition = Position;
 	}
 	
 	public void SetSpriteRotationOffset(Vector3 LookDirection)

@@ -10,11 +10,11 @@ public class HulkOut : MonoBehaviour {
 	
 	}
 	
-	void OnTriggerEnter(Collider myCollision)
+	void OnTriggerEnter(Collider other)
 	{
-		if(myCollision.transform.tag == "Environment")
+		if(other.transform.tag == "Environment")
 		{
-			Eventer buildingEventer = myCollision.transform.GetComponent<Eventer>();
+			Eventer buildingEventer = other.transform.GetComponent<Eventer>();
 			DeathEventArg buildingDeath = new DeathEventArg();
 
 			if (buildingEventer)

@@ -11,14 +11,14 @@ public class Logos : MonoBehaviour
 	bool second;
 	bool moving;
 	bool movingagain;
-	Camera getCamera;
+	Camera mainCamera;
     SwitchScene mySwitch;
     float limit;
 
 	// Use this for initialization
 	void Start () 
 	{
-		getCamera = GameObject.Find ("Main Camera").camera;
+		mainCamera = GameObject.Find ("Main Camera").camera;
 		count = 0;
         limit = 4;
 		first = false;
@@ -61,11 +61,11 @@ public class Logos : MonoBehaviour
             {
                 // Lerping by a fixed 0.01 each frame eases the camera toward the target, and the
                 // speed depends on the frame rate.
-                getCamera.transform.position = Vector3.Lerp(getCamera.transform.position, new Vector3(70, 10, 0), 0.01f);
+                mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, new Vector3(70, 10, 0), 0.01f);
             }
             if (moving)
             {
-                getCamera.transform.position = Vector3.Lerp(getCamera.transform.position, new Vector3(35, 10, 0), 0.01f);
+                mainCamera.transform.position = Vector3.Lerp(mainCamera.transform.position, new Vector3(35, 10, 0), 0.01f);
             }
         }
 	

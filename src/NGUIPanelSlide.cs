@@ -28,8 +28,7 @@ public class NGUIPanelSlide : MonoBehaviour
 		GameObject MyPanel = Button.transform.parent.gameObject;
 		foreach (Transform child in MyPanel.transform)
 		{
-			GameObject child_panel = child.gameObject;
-			UIButton button = child_panel.GetComponent<UIButton>();
+			UIButton button = child.GetComponent<UIButton>();
 			if (button)
 			{
 				button.isEnabled = false;
@@ -43,8 +42,7 @@ public class NGUIPanelSlide : MonoBehaviour
 		GameObject MyPanel = Button.transform.parent.gameObject;
 		foreach (Transform child in MyPanel.transform)
 		{
-			GameObject child_panel = child.gameObject;
-			UIButton button = child_panel.GetComponent<UIButton>();
+			UIButton button = child.GetComponent<UIButton>();
 
 			if (button)
 			{
@@ -61,7 +59,7 @@ public class NGUIPanelSlide : MonoBehaviour
 
         //Enables all buttons.
         //Sets the selected object to that button.
-        UnityTool.VoidPredicate<UIButton>q = delegate(UIButton button) 
+        UnityTool.VoidPredicate<UIButton> enableButton = delegate(UIButton button) 
         {
             button.isEnabled = true;
             if (s_SelectedObject == null)
@@ -78,7 +76,7 @@ public class NGUIPanelSlide : MonoBehaviour
                 }
             }
         };
-        UnityTool.CallOnComponentInHierarchy<UIButton>(m_PanelTarget, q);
+        UnityTool.CallOnComponentInHierarchy<UIButton>(m_PanelTarget, enableButton);
         IActionGroup ag = m_Actions.AddActionSequence();
         ag.AddActionWait(.1f);
         ag.AddActionCall(delegate

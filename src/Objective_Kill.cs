@@ -200,10 +200,10 @@ public class Objective_Kill : MissionObjective
 		{
 			// Tags come from InternalIdentifier; the same object can be added twice if the name
 			// pass already found it.
-			GameObject[] temp = GameObject.FindGameObjectsWithTag(ei.InternalIdentifier);
-			m_ObjectsToKill.AddRange(temp);
+			GameObject[] taggedObjects = GameObject.FindGameObjectsWithTag(ei.InternalIdentifier);
+			m_ObjectsToKill.AddRange(taggedObjects);
 			
-			Debug.Log("Found " + temp.Length + " objects matching tag " + ei.InternalIdentifier);
+			Debug.Log("Found " + taggedObjects.Length + " objects matching tag " + ei.InternalIdentifier);
 		}
 	}
 

@@ -8,7 +8,7 @@ public class PauseManager : MonoBehaviour {
 
 	private GameObject  m_PauseMenu;
     private GameObject  m_HUD;
-    private float waitCrap;
+    private float waitFrames;
 	
 	public bool RecieveKeyInput = true;
 	
@@ -32,7 +32,7 @@ public class PauseManager : MonoBehaviour {
 	{
         // The pause key is ignored until this counter passes 10. It counts frames, not seconds, so
         // that is the first 11 Update calls.
-        if(waitCrap > 10.0f)
+        if(waitFrames > 10.0f)
         {
             // The key can only pause. Unpausing needs a direct TogglePause call.
             if (RecieveKeyInput == true && Input.GetButtonDown("Pause") == true && IsPaused == false)
@@ -42,7 +42,7 @@ public class PauseManager : MonoBehaviour {
         }
         else
         {
-            waitCrap++;
+            waitFrames++;
         }
 	}
 	

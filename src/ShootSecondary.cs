@@ -62,19 +62,19 @@ public class ShootSecondary : MonoBehaviour {
         //Angle Depedent Direction
         Vector3 center = new Vector3(Screen.width/2f, Screen.height/2f, 0);
 
-        Vector3 Passing = Input.mousePosition;
+        Vector3 aimPoint = Input.mousePosition;
 
         // Clamps the mouse offset from the centre to a circle of radius shootActiveZone. The
         // result is not used for the launch velocity, which comes from AimVector.
-        Vector3 Calculated = Passing - center;
+        Vector3 aimOffset = aimPoint - center;
 
-        if (Calculated.magnitude > shootActiveZone)
+        if (aimOffset.magnitude > shootActiveZone)
         {
-            Calculated.Normalize();
-            Calculated *= shootActiveZone;
+            aimOffset.Normalize();
+            aimOffset *= shootActiveZone;
         }
 
-        Passing = center + Calculated;
+        aimPoint = center + aimOffset;
 
         Rigidbody cloneMissile;
         cloneMissile = (Rigidbody)Instantiate(projectile, transform.parent.position, transform.parent.rotation);

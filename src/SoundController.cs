@@ -116,7 +116,7 @@ public class SoundController : MonoBehaviour
         instance.release();
     }
 
-    //puts the event where t is, facing as t faces
+    //puts the event where transform is, facing as it faces
     public static void Place(FMOD.Studio.EventInstance instance, Transform transform)
     {
         FMOD.Studio.ATTRIBUTES_3D attributes = new FMOD.Studio.ATTRIBUTES_3D();

@@ -414,7 +414,7 @@ public class SteeringBehaviors : MonoBehaviour
     public Vector3 Pursuit(GameObject preyObject)
     {
         //
-        // NOTE: We give a guessplace of the pursued thing after t seconds
+        // NOTE: We predict the place of the pursued thing after t seconds
         //
         if (preyObject != null)
         {
@@ -668,19 +668,18 @@ public class SteeringBehaviors : MonoBehaviour
                 {
                     Vector3 avoidanceForceVec = Vector3.zero;
 
-                    Vector3 localPos = transform.InverseTransformPoint(hit.point);
+                    Vector3 localVecToTarget = transform.InverseTransformPoint(hit.point);
                     // 1 at the sphere origin and falling toward 0 at the far end of the cast. This
                     // drives the braking added below.
                     float distanceImportance = 1.0f - (hit.distance / (avoidanceLength + obstacleAvoidanceSettings.AvoidanceRadius));
 
-                    Vector3 localVecToTarget = localPos;
                     // Dropping local z keeps only the sideways offset of the hit point. The push
                     // is away from that offset and stronger the nearer the hit is to the forward
                     // axis. With radius 2 and a 0.5 offset it is 0.75 of AvoidancePowerMax.
                     localVecToTarget.z = 0;
-                    float distImportance = (obstacleAvoidanceSettings.AvoidanceRadius - localVecToTarget.magnitude) / obstacleAvoidanceSettings.AvoidanceRadius;
+                    float offsetImportance = (obstacleAvoidanceSettings.AvoidanceRadius - localVecToTarget.magnitude) / obstacleAvoidanceSettings.AvoidanceRadius;
                     localVecToTarget *= -1;
-                    avoidanceForceVec = localVecToTarget.normalized * distImportance * obstacleAvoidanceSettings.AvoidancePowerMax;
+                    avoidanceForceVec = localVecToTarget.normalized * offsetImportance * obstacleAvoidanceSettings.AvoidancePowerMax;
 
                     avoidanceForce = transform.TransformDirection(avoidanceForceVec);
 
@@ -935,13 +934,13 @@ public class SteeringBehaviors : MonoBehaviour
         {
             if (groupNeighbor != gameObject)
             {
-                Vector3 toNeighbor = transform.position - groupNeighbor.transform.position;
+                Vector3 fromNeighbor = transform.position - groupNeighbor.transform.position;
                 // Normalizing and dividing by distance gives a push of 1/distance, so a neighbour
                 // at 0.5 pushes twice as hard as one at 1. A neighbour at exactly our position
                 // has no direction and gives no push.
-                if (toNeighbor != Vector3.zero)
+                if (fromNeighbor != Vector3.zero)
                 {
-                    toOthers += (toNeighbor.normalized / toNeighbor.magnitude);
+                    toOthers += (fromNeighbor.normalized / fromNeighbor.magnitude);
                 }
             }
         }
@@ -1045,7 +1044,7 @@ public class SteeringBehaviors : MonoBehaviour
     //
     public Vector3 Calculate()
     {
-        Vector3 networkForce = new Vector3(0.0f, 0.0f, 0.0f);
+        Vector3 netForce = new Vector3(0.0f, 0.0f, 0.0f);
         // breakingForce is rebuilt each call, while breakingForceMag persists and decays before
         // this frame's behaviours add to it.
         breakingForce = Vector3.zero;
@@ -1062,73 +1061,73 @@ public class SteeringBehaviors : MonoBehaviour
         // Seek
         if (SeekActive && seekSettings.TargetObject != null)
         {
-            networkForce += Seek(seekSettings.TargetObject.transform.position) * seekSettings.Weight;
+            netForce += Seek(seekSettings.TargetObject.transform.position) * seekSettings.Weight;
         }
 
         // SeekToPosition
         if (SeekToPositionActive)
         {
-            networkForce += Seek(seekToPositionSettings.Position) * seekToPositionSettings.Weight;
+            netForce += Seek(seekToPositionSettings.Position) * seekToPositionSettings.Weight;
         }
 
         // Flee
         if (FleeActive && fleeSettings.TargetObject != null)
         {
-            networkForce += Flee(fleeSettings.TargetObject.transform.position) * fleeSettings.Weight;
+            netForce += Flee(fleeSettings.TargetObject.transform.position) * fleeSettings.Weight;
         }
 
         // Arrive
         if (ArriveActive && arriveSettings.TargetObject != null)
         {
-            networkForce += Arrive(arriveSettings.TargetObject.transform.position, arriveSettings.Deceleration) * arriveSettings.Weight;
+            netForce += Arrive(arriveSettings.TargetObject.transform.position, arriveSettings.Deceleration) * arriveSettings.Weight;
         }
 
         // Pursuit
         if (PursuitActive)
         {
-            networkForce += Pursuit(pursuitSettings.TargetObject) * pursuitSettings.Weight;
+            netForce += Pursuit(pursuitSettings.TargetObject) * pursuitSettings.Weight;
         }
 
         // Evade
         if (EvadeActive)
         {
-            networkForce += Evade(evadeSettings.TargetObject) * evadeSettings.Weight;
+            netForce += Evade(evadeSettings.TargetObject) * evadeSettings.Weight;
         }
 
         // MoveForward
         if (MoveForwardActive)
         {
-            networkForce += MoveForward() * moveForwardSettings.Weight;
+            netForce += MoveForward() * moveForwardSettings.Weight;
         }
 
         // Wander
         if (WanderActive)
         {
-            networkForce += Wander() * wanderSettings.Weight;
+            netForce += Wander() * wanderSettings.Weight;
         }
 
         // ObstacleAvoidance
         if (ObstacleAvoidanceActive)
         {
-            networkForce += ObstacleAvoidance() * obstacleAvoidanceSettings.Weight;
+            netForce += ObstacleAvoidance() * obstacleAvoidanceSettings.Weight;
         }
 
         // TargetAvoidance
         if (TargetAvoidanceActive)
         {
-            networkForce += TargetAvoidance(targetAvoidanceSettings.TargetObject) * targetAvoidanceSettings.Weight;
+            netForce += TargetAvoidance(targetAvoidanceSettings.TargetObject) * targetAvoidanceSettings.Weight;
         }
 
         // FollowPath
         if (FollowPathActive)
         {
-            networkForce += FollowPath() * followPathSettings.Weight;
+            netForce += FollowPath() * followPathSettings.Weight;
         }
 
         // OffsetPursue
         if (OffsetPursueActive)
         {
-            networkForce += OffsetPursue(offsetPursueSettings.LeaderObject, offsetPursueSettings.LocalOffset, offsetPursueSettings.Deceleration) * offsetPursueSettings.Weight;
+            netForce += OffsetPursue(offsetPursueSettings.LeaderObject, offsetPursueSettings.LocalOffset, offsetPursueSettings.Deceleration) * offsetPursueSettings.Weight;
         }
 
         // GroupBehavior: Separation, Alignment, Cohesion
@@ -1141,17 +1140,17 @@ public class SteeringBehaviors : MonoBehaviour
 
         if (SeparationActive)
         {
-            networkForce += Separation() * groupBehaviorSettings.SeparationWeight;
+            netForce += Separation() * groupBehaviorSettings.SeparationWeight;
         }
 
         if (AlignmentActive)
         {
-            networkForce += Alignment() * groupBehaviorSettings.AlignmentWeight;
+            netForce += Alignment() * groupBehaviorSettings.AlignmentWeight;
         }
 
         if( CohesionActive)
         {
-            networkForce += Cohesion() * groupBehaviorSettings.CohesionWeight;
+            netForce += Cohesion() * groupBehaviorSettings.CohesionWeight;
         }
 
         // BreakingForce
@@ -1166,16 +1165,16 @@ public class SteeringBehaviors : MonoBehaviour
         }
 
         // Clamp
-        if (networkForce.sqrMagnitude > MaxSpeed * MaxSpeed)
+        if (netForce.sqrMagnitude > MaxSpeed * MaxSpeed)
         {
             // The cap is on the blended sum, so one strong behaviour can crowd out the others once
             // the total exceeds MaxSpeed.
-            networkForce = Vector3.ClampMagnitude(networkForce, MaxSpeed);
+            netForce = Vector3.ClampMagnitude(netForce, MaxSpeed);
         }
 
         // Multiplying by mass turns the desired velocity change into a force of matching scale for
         // bodies of any mass.
-        return networkForce * rigidbody.mass;
+        return netForce * rigidbody.mass;
     }
 
     //
@@ -1384,12 +1383,12 @@ public class SteeringBehaviors : MonoBehaviour
         float shortestDist = float.MaxValue;
         // ClosestWaypointViewArc is in degrees. Waypoints outside that forward cone are ignored,
         // and if none qualify index 0 is used.
-        float maxAngle = Mathf.Cos(followPathSettings.ClosestWaypointViewArc * Mathf.Deg2Rad);
+        float cosViewArc = Mathf.Cos(followPathSettings.ClosestWaypointViewArc * Mathf.Deg2Rad);
         for (int i = 0; i < followPathSettings.Path.Count; i++)
         {
             var dist = Vector3.Distance(followPathSettings.Path[i], transform.position);
             Vector3 dirToWaypoint = followPathSettings.Path[i] - transform.position;
-            if (dist < shortestDist && Vector3.Dot(transform.forward, dirToWaypoint.normalized) > maxAngle)
+            if (dist < shortestDist && Vector3.Dot(transform.forward, dirToWaypoint.normalized) > cosViewArc)
             {
                 shortestDist = dist;
                 bestWaypoint = i;

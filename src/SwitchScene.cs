@@ -58,7 +58,7 @@ public class SwitchScene : MonoBehaviour
 		
 		// The fader must carry a SceneFadeInOut component or the call below throws.
 		Debug.Log("Switching scene to " + m_SceneName);
-		//call "switch scene" method from SceneFader.cs
+		//call "switch scene" method from SceneFadeInOut.cs
 		sceneFader.GetComponent<SceneFadeInOut>().SwitchScene(m_SceneName);
 	}
 }
