@@ -668,7 +668,7 @@ public class SteeringBehaviors : MonoBehaviour
                 {
                     Vector3 avoidanceForceVec = Vector3.zero;
 
-                    Vector3 localVecToTarget = transform.InverseTransformPoint(hit.point);
+                    Vector3 localVecToHit = transform.InverseTransformPoint(hit.point);
                     // 1 at the sphere origin and falling toward 0 at the far end of the cast. This
                     // drives the braking added below.
                     float distanceImportance = 1.0f - (hit.distance / (avoidanceLength + obstacleAvoidanceSettings.AvoidanceRadius));
@@ -676,10 +676,10 @@ public class SteeringBehaviors : MonoBehaviour
                     // Dropping local z keeps only the sideways offset of the hit point. The push
                     // is away from that offset and stronger the nearer the hit is to the forward
                     // axis. With radius 2 and a 0.5 offset it is 0.75 of AvoidancePowerMax.
-                    localVecToTarget.z = 0;
-                    float offsetImportance = (obstacleAvoidanceSettings.AvoidanceRadius - localVecToTarget.magnitude) / obstacleAvoidanceSettings.AvoidanceRadius;
-                    localVecToTarget *= -1;
-                    avoidanceForceVec = localVecToTarget.normalized * offsetImportance * obstacleAvoidanceSettings.AvoidancePowerMax;
+                    localVecToHit.z = 0;
+                    float offsetImportance = (obstacleAvoidanceSettings.AvoidanceRadius - localVecToHit.magnitude) / obstacleAvoidanceSettings.AvoidanceRadius;
+                    localVecToHit *= -1;
+                    avoidanceForceVec = localVecToHit.normalized * offsetImportance * obstacleAvoidanceSettings.AvoidancePowerMax;
 
                     avoidanceForce = transform.TransformDirection(avoidanceForceVec);
 
